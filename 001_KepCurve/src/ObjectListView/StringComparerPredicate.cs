@@ -81,13 +81,13 @@ namespace KepCurve.ObjectListView
                 // previous is compareTo against the item's value, so its sign is inverted. Greater
                 // holds when the item's value sorts after compareTo.
                 switch (op) {
-                    case RelationalOperator.Greater:
+                    case RelationalOperator.GreaterThan:
                         return previous < 0;
-                    case RelationalOperator.GreaterEqual:
+                    case RelationalOperator.GreaterOrEqualThan:
                         return previous <= 0;
-                    case RelationalOperator.Less:
+                    case RelationalOperator.LessThan:
                         return previous > 0;
-                    case RelationalOperator.LessEqual:
+                    case RelationalOperator.LessOrEqualThan:
                         return previous >= 0;
                     case RelationalOperator.NotEqual:
                         return previous != 0;

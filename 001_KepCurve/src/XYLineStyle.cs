@@ -1,0 +1,7 @@
+namespace KepCurve
+{
+    public enum XYLineStyle
+    {
+        Solid
+    }
+}
