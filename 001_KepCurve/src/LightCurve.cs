@@ -55,6 +55,28 @@ namespace KepCurve
         }
 
         /// <summary>
+        /// One quarter from its FITS content: the samples whose time and both fluxes are numbers,
+        /// saved as filePath.
+        /// </summary>
+        public LightCurve(FitsCurve fits, string filePath)
+        {
+            this.filePath = filePath;
+            for (int i = 0; i < fits.time.Length; i++)
+            {
+                if (!Double.IsNaN(fits.time[i]) && !Single.IsNaN(fits.rawFlux[i]) && !Single.IsNaN(fits.corrFlux[i]))
+                {
+                    fitsPoints.Add(new FitsPoint(fits.time[i], fits.rawFlux[i], fits.corrFlux[i], fits.pixelCentreX[i], fits.pixelCentreY[i]));
+                }
+            }
+            quarters.Add(fits.quarter);
+            season = String.Format("S{0}", fits.season);
+            skyGroup = fits.skygroup;
+            startTime = fits.tstart;
+            endTime = fits.tstop;
+            aperture = fits.aperture;
+        }
+
+        /// <summary>
         /// Copies the settings and makes new FitsPoint objects. Quarters, season, aperture,
         /// comprised curves and all derived series are not copied.
         /// </summary>
