@@ -174,7 +174,8 @@ namespace TransitAnalysis
             {
                 if ((me.temperature == temperature) && (me.logG == logG) && (me.metallicity == metallicity))
                 {
-                    return coefficients[i];
+                    // With the coefficients file missing there is no row to give.
+                    return i < coefficients.Count ? coefficients[i] : null;
                 }
                 i++;
             }
