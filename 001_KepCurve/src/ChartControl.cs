@@ -721,7 +721,7 @@ namespace KepCurve
 
         /// <summary>
         /// Moves the view right by 25% of its width and keeps the width. For example, 100 to 200
-        /// becomes 125 to 225. When the new minimum would pass the largest X across all series, the
+        /// becomes 125 to 225. When the new maximum would pass the largest X across all series, the
         /// view is set to end at that largest X instead.
         /// </summary>
         private void panSlowRightButton_Click(object sender, EventArgs e)
@@ -739,7 +739,7 @@ namespace KepCurve
                 }
             }
 
-            if (xmax > maxX)
+            if (xmax + xwidth > maxX)
             {
                 xyChart.MaxX = maxX;
                 xyChart.MinX = maxX - xwidth;
@@ -781,7 +781,7 @@ namespace KepCurve
 
             }
 
-            if (xmax > maxX)
+            if (xmax + xwidth > maxX)
             {
                 xyChart.MaxX = maxX;
                 xyChart.MinX = maxX - xwidth;

@@ -127,8 +127,15 @@ namespace KepCurve
             else if (e.ColumnIndex != nameColumn.Index)
             {
                 ParameterFreedom freedom = (ParameterFreedom)freedomColumn.Items.IndexOf(cells[freedomColumn.Index].Value);
-                proposal.ConfigureParameter(parameter.Name, freedom, Convert.ToDouble(cells[minimumColumn.Index].Value),
-                    Convert.ToDouble(cells[maximumColumn.Index].Value), Convert.ToDouble(cells[varianceColumn.Index].Value));
+                try
+                {
+                    proposal.ConfigureParameter(parameter.Name, freedom, Convert.ToDouble(cells[minimumColumn.Index].Value),
+                        Convert.ToDouble(cells[maximumColumn.Index].Value), Convert.ToDouble(cells[varianceColumn.Index].Value));
+                }
+                catch (Exception ex)
+                {
+                    MessageBox.Show(ex.Message);
+                }
             }
         }
 
