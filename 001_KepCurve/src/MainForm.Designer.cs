@@ -63,6 +63,7 @@ namespace KepCurve
             this.planetsTab = new System.Windows.Forms.TabPage();
             this.planetsGrid = new System.Windows.Forms.DataGridView();
             this.planetsPanel = new System.Windows.Forms.FlowLayoutPanel();
+            this.addPlanetButton = new System.Windows.Forms.Button();
             this.editProposalButton = new System.Windows.Forms.Button();
             this.yAxisComboBox = new System.Windows.Forms.ComboBox();
             this.transitsTab = new System.Windows.Forms.TabPage();
@@ -351,6 +352,7 @@ namespace KepCurve
             // 
             // planetsGrid
             // 
+            this.planetsGrid.AllowUserToAddRows = false;
             this.planetsGrid.Dock = System.Windows.Forms.DockStyle.Fill;
             this.planetsGrid.Name = "planetsGrid";
             this.planetsGrid.TabIndex = 0;
@@ -360,11 +362,20 @@ namespace KepCurve
             // 
             // planetsPanel
             // 
+            this.planetsPanel.Controls.Add(this.addPlanetButton);
             this.planetsPanel.Controls.Add(this.editProposalButton);
             this.planetsPanel.Controls.Add(this.yAxisComboBox);
             this.planetsPanel.Dock = System.Windows.Forms.DockStyle.Top;
             this.planetsPanel.Name = "planetsPanel";
             this.planetsPanel.Size = new System.Drawing.Size(800, 32);
+            // 
+            // addPlanetButton
+            // 
+            this.addPlanetButton.Name = "addPlanetButton";
+            this.addPlanetButton.Size = new System.Drawing.Size(90, 25);
+            this.addPlanetButton.Text = "Add planet";
+            this.addPlanetButton.UseVisualStyleBackColor = true;
+            this.addPlanetButton.Click += new System.EventHandler(this.addPlanetButton_Click);
             // 
             // editProposalButton
             // 
@@ -388,6 +399,7 @@ namespace KepCurve
             // 
             // transitsGrid
             // 
+            this.transitsGrid.AllowUserToAddRows = false;
             this.transitsGrid.Dock = System.Windows.Forms.DockStyle.Fill;
             this.transitsGrid.Name = "transitsGrid";
             this.transitsGrid.TabIndex = 0;
@@ -402,6 +414,7 @@ namespace KepCurve
             // 
             // exclusionsGrid
             // 
+            this.exclusionsGrid.AllowUserToAddRows = false;
             this.exclusionsGrid.Dock = System.Windows.Forms.DockStyle.Fill;
             this.exclusionsGrid.Name = "exclusionsGrid";
             this.exclusionsGrid.TabIndex = 0;
@@ -603,6 +616,7 @@ namespace KepCurve
         private System.Windows.Forms.TabPage planetsTab;
         private System.Windows.Forms.DataGridView planetsGrid;
         private System.Windows.Forms.FlowLayoutPanel planetsPanel;
+        private System.Windows.Forms.Button addPlanetButton;
         private System.Windows.Forms.Button editProposalButton;
         private System.Windows.Forms.ComboBox yAxisComboBox;
         private System.Windows.Forms.TabPage transitsTab;

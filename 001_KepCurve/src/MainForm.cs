@@ -75,7 +75,7 @@ namespace KepCurve
 
         private Planet SelectedPlanet
         {
-            get { return planetsGrid.CurrentRow == null ? null : planetsGrid.CurrentRow.DataBoundItem as Planet; }
+            get { return star.Planets.Count == 0 ? null : (Planet)BindingContext[star.Planets].Current; }
         }
 
         private static void Report(string message)
@@ -95,6 +95,7 @@ namespace KepCurve
             curvesListBox.DataSource = null;
             curvesListBox.DataSource = star.Curves;
             curvesListBox.DisplayMember = "FileName";
+            curvesListBox.SelectedIndex = star.Curves.Count > 0 ? 0 : -1;
             planetsGrid.DataSource = star.Planets;
             transitsGrid.DataSource = star.Transits;
             exclusionsGrid.DataSource = star.Exclusions;
@@ -456,6 +457,14 @@ namespace KepCurve
                 merged.Fixup(star);
                 star.Curves.Add(merged);
             });
+        }
+
+        /// <summary>
+        /// A new planet for the user to fill in on the grid; it is fixed up once its row is left.
+        /// </summary>
+        private void addPlanetButton_Click(object sender, EventArgs e)
+        {
+            star.Planets.Add(new Planet());
         }
 
         private void planetsGrid_RowValidated(object sender, DataGridViewCellEventArgs e)

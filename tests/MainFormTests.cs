@@ -1,0 +1,268 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Xunit;
+
+namespace KepCurve.Tests
+{
+    /// <summary>
+    /// The main window's jobs, driven through its own handlers on a copy of the test star.
+    /// </summary>
+    public class MainFormTests : IDisposable
+    {
+        private MainForm form = new MainForm();
+        private string folder = Gui.CopyOfStar();
+        private List<string> dialogs = new List<string>();
+        private Timer watchdog = new Timer();
+
+        public MainFormTests()
+        {
+            // Any modal window left open would stop the test: close it and note its text.
+            watchdog.Interval = 200;
+            watchdog.Tick += (sender, e) =>
+            {
+                foreach (Form open in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
+                {
+                    if (!(open is EditProposalForm))
+                    {
+                        dialogs.Add(open.Text + String.Join(" ", open.Controls.Cast<Control>().Select(c => c.Text)));
+                        open.Close();
+                    }
+                }
+            };
+            watchdog.Start();
+            form.Show();
+            form.ImportFolder(folder);
+            Application.DoEvents();
+        }
+
+        public void Dispose()
+        {
+            watchdog.Dispose();
+            form.Dispose();
+        }
+
+        private T Get<T>(string name)
+        {
+            return Gui.Field<T>(form, name);
+        }
+
+        private void Press(string button)
+        {
+            Get<ToolStripButton>(button).PerformClick();
+        }
+
+        private LightCurve Select(params int[] curves)
+        {
+            ListBox list = Get<ListBox>("curvesListBox");
+            list.ClearSelected();
+            foreach (int i in curves)
+            {
+                list.SetSelected(i, true);
+            }
+            return (LightCurve)list.SelectedItem;
+        }
+
+        private Planet AddPlanet()
+        {
+            Get<TabControl>("tabControl").SelectedTab = Get<TabPage>("planetsTab");
+            Gui.Field<Button>(form, "addPlanetButton").PerformClick();
+            Planet planet = form.Star.Planets.Single();
+            planet.Identifier = "b";
+            planet.Period = 2.5;
+            planet.TransitMidPoint = 121.5;
+            planet.RpRStar = 0.1;
+            Gui.Call(form, "planetsGrid_RowValidated", null, new DataGridViewCellEventArgs(0, 0));
+            return planet;
+        }
+
+        private LightCurve Detrend(int curve)
+        {
+            LightCurve selected = Select(curve);
+            Press("normaliseButton");
+            Press("detrendButton");
+            Gui.Pump(() => Get<ToolStripStatusLabel>("progressLabel").Text == "Detrend completed");
+            return selected;
+        }
+
+        [Fact]
+        public void ImportReadsEveryQuarterIntoTheProject()
+        {
+            Star star = form.Star;
+            Assert.Equal("kplr001234567", star.Project);
+            Assert.Equal(Path.GetDirectoryName(folder), Properties.Settings.Default.DataDirectory);
+            Assert.Equal(2, star.RawCurves.Count);
+            Assert.Equal(new[] { 1, 2 }, star.Curves.Select(c => c.Quarters.Single()));
+            Assert.Equal(Path.Combine(folder, "kplr001234567Q2.csv"), star.Curves[1].FilePath);
+            Assert.Equal(5778, star.StellarProposal.Temperature);
+            Assert.False(double.IsNaN(star.StellarProposal.U1));
+            Assert.Equal(298, Get<ChartControl>("plotChart").Series.Sum(s => s.Points.Count));
+            Assert.Empty(dialogs);
+        }
+
+        [Fact]
+        public void SavedProjectOpensAgain()
+        {
+            Select(0);
+            Press("normaliseButton");
+            form.SaveProject();
+
+            MainForm reopened = new MainForm();
+            reopened.OpenProject(Path.Combine(folder, "kplr001234567.xml"));
+
+            Assert.Equal("kplr001234567", reopened.Star.Project);
+            Assert.Equal(2, reopened.Star.Curves.Count);
+            Assert.Equal(form.Star.Curves[0].Normalised.Count, reopened.Star.Curves[0].Normalised.Count);
+            Assert.Equal(form.Star.Curves[1].FitsPoints.Count, reopened.Star.Curves[1].FitsPoints.Count);
+            reopened.Dispose();
+            Assert.Empty(dialogs);
+        }
+
+        [Fact]
+        public void NormaliseAndDetrendTheSelectedCurve()
+        {
+            LightCurve curve = Detrend(1);
+
+            Assert.True(curve.IsNormalised);
+            Assert.Equal(1.0, curve.Normalised.Select(p => p.Flux).OrderBy(f => f).ElementAt(curve.Normalised.Count / 2), 6);
+            Assert.True(curve.IsDetrended);
+            Assert.Equal(curve.Normalised.Count, curve.Detrended.Count);
+            Assert.Equal(0, Get<ToolStripProgressBar>("progressBar").Value);
+            Assert.Empty(dialogs);
+        }
+
+        [Fact]
+        public void PhaseFoldsOnTheSelectedPlanet()
+        {
+            LightCurve curve = Detrend(0);
+            AddPlanet();
+
+            Press("phaseButton");
+
+            Assert.Equal("Phase folded", Get<ToolStripComboBox>("plotTypeComboBox").SelectedItem);
+            XYSeries folded = Assert.Single(Get<ChartControl>("plotChart").Series);
+            Assert.Equal(curve.Detrended.Count, folded.Points.Count);
+            Assert.InRange(folded.GetMinX(), 0, 1);
+            Assert.Equal(0.5, curve.Detrended.First(p => Math.Abs(p.Time - 124.0) < 0.011).Phase, 2);
+            Assert.Empty(dialogs);
+        }
+
+        [Fact]
+        public void MergeJoinsTheSelectedQuarters()
+        {
+            Select(0, 1);
+            Gui.Field<Button>(form, "mergeButton").PerformClick();
+
+            LightCurve merged = form.Star.Curves[2];
+            Assert.Equal(new List<int> { 1, 2 }, merged.Quarters);
+            Assert.Equal(Path.Combine(folder, "kplr001234567Q1Q2.csv"), merged.FilePath);
+            Assert.Equal(596, merged.Normalised.Count);
+            Assert.True(merged.IsComposite);
+            Assert.Empty(dialogs);
+        }
+
+        [Fact]
+        public void TransitMarkedOnThePlotShowsInTheListAndThePlot()
+        {
+            Select(0);
+            Press("normaliseButton");
+            Get<ToolStripComboBox>("plotTypeComboBox").SelectedIndex = 2 + (int)YAxisType.NormalisedCorrectedFlux;
+            ChartControl chart = Get<ChartControl>("plotChart");
+            ToolStrip tools = Gui.Field<ToolStrip>(chart, "toolStrip");
+            tools.Items["showXrulersButton"].PerformClick();
+            tools.Items["showYrulersButton"].PerformClick();
+            foreach (Ruler ruler in chart.Rulers)
+            {
+                ruler.Value = ruler.Horizontal ? (ruler == chart.Rulers[2] ? 0.99 : 1.0) : (ruler == chart.Rulers[0] ? 121.45 : 121.55);
+            }
+
+            tools.Items["markTransitButton"].PerformClick();
+
+            Transit transit = Assert.Single(form.Star.Transits);
+            Assert.Equal(121.5, transit.TransitMidPoint, 9);
+            Assert.Equal(1, Get<DataGridView>("transitsGrid").Rows.Cast<DataGridViewRow>().Count(r => !r.IsNewRow));
+            XYSeries orphan = chart.Series.Single(s => s.Colour == System.Drawing.Color.Red);
+            Assert.All(orphan.Points, p => Assert.True(transit.InTransit(p.X)));
+            Assert.Empty(dialogs);
+        }
+
+        [Fact]
+        public void AddedPlanetIsFixedUpAndItsProposalEdited()
+        {
+            Detrend(0);
+            Planet planet = AddPlanet();
+            Assert.Equal(form.Star.StellarProposal.Radius, planet.StellarRadius);
+            Assert.Equal(form.Star.StellarProposal.U1, planet.LinearLD);
+            Assert.Equal(form.Star.StellarProposal.GetRSourceFromPeriod(2.5), planet.RSource);
+            EditProposalForm editor = null;
+            Timer answer = new Timer();
+            answer.Interval = 100;
+            answer.Tick += (sender, e) =>
+            {
+                editor = Application.OpenForms.OfType<EditProposalForm>().FirstOrDefault();
+                if (editor != null && editor.Visible)
+                {
+                    answer.Stop();
+                    ProposalControl control = Gui.Field<ProposalControl>(editor, "proposalControl");
+                    DataGridView grid = Gui.Field<DataGridView>(control, "parameterGrid");
+                    grid.Rows.Cast<DataGridViewRow>().Single(r => (string)r.Cells[0].Value == "P").Cells[1].Value = 0.11;
+                    Gui.Field<Button>(editor, "okButton").PerformClick();
+                }
+            };
+            answer.Start();
+
+            Gui.Field<Button>(form, "editProposalButton").PerformClick();
+            answer.Dispose();
+
+            Assert.NotNull(editor);
+            Assert.Same(planet.Proposal, editor.PlanetProposal);
+            Assert.Equal(0.11, planet.RpRStar);
+            Assert.Empty(dialogs);
+        }
+
+        [Fact]
+        public void StarTabShowsSkyGroupModuleAndHrDiagram()
+        {
+            Select(0);
+            Assert.Equal("Star", Get<TabPage>("starTab").Text);
+            Assert.Equal(42, Gui.Field<int>(Get<skyGroupImage>("skyGroupImage"), "skyGroup"));
+            Assert.Equal(13, Gui.Field<int>(Get<ccdArrayImage>("ccdArrayImage"), "module"));
+            Assert.Equal(2, Gui.Field<int>(Get<ccdArrayImage>("ccdArrayImage"), "sensor"));
+            StellarModel model = StellarModelFactory.GenerateModel(form.Star.StellarProposal, true);
+            List<XYSeries> hr = Get<ChartControl>("hrChart").Series.ToList();
+            Assert.Equal(3, hr.Count);
+            Assert.Equal(model.BVIndex, hr[2].Points[0].X);
+            Assert.Equal(-model.Mj, hr[2].Points[1].Y);
+            Assert.StartsWith("Between G", Get<Label>("classLabel").Text);
+
+            double u1 = form.Star.StellarProposal.U1;
+            Get<TabControl>("tabControl").SelectedTab = Get<TabPage>("starTab");
+            form.Star.StellarProposal.Temperature = 4500;
+            Gui.Field<Button>(form, "fixupButton").PerformClick();
+
+            Assert.NotEqual(u1, form.Star.StellarProposal.U1);
+            Assert.Equal((0.6483 + 0.6036) / 2, form.Star.StellarProposal.U1, 10);
+            Assert.Empty(dialogs);
+        }
+
+        [Fact]
+        public void PixelsViewPlotsAPixelAndTheSkyMotion()
+        {
+            LightCurve curve = Detrend(0);
+
+            Gui.Call(form, "apertureImage_SelectedPixelChanged", Get<apertureImage>("apertureImage"), 2, 1);
+
+            XYSeries pixel = Assert.Single(Get<ChartControl>("pixelChart").Series);
+            Assert.Equal(20, pixel.Points.Count);
+            Assert.Equal(3024, pixel.Points[4].Y);
+            Assert.Equal(curve.Detrended.Count, Assert.Single(Get<ChartControl>("skyChart").Series).Points.Count);
+            Assert.Equal(3.25, Gui.Field<double>(Get<apertureImage>("apertureImage"), "xPixel"), 2);
+
+            Gui.Call(form, "plotChart_XRangeChanged", null, 121.0, 122.0);
+            Assert.Equal(121.0, Get<ChartControl>("pixelChart").MinXRuler.Value);
+            Assert.Empty(dialogs);
+        }
+    }
+}
