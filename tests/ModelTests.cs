@@ -259,7 +259,8 @@ namespace KepCurve.Tests
         }
 
         /// <summary>
-        /// The trend is taken out around the marked transit, which keeps its depth.
+        /// The trend is taken out around the marked transit, which keeps its depth, and around an
+        /// outlier.
         /// </summary>
         [Fact]
         public void DetrendFlattensTheCurveAndKeepsMarkedTransits()
@@ -276,7 +277,7 @@ namespace KepCurve.Tests
             for (int i = 0; i < 300; i++)
             {
                 double time = 120 + i * Constants.LongCadenceDelta;
-                double flux = 1000 * (1 + 0.01 * (time - 120)) * (transit.InTransit(time) ? 0.99 : 1);
+                double flux = 1000 * (1 + 0.005 * Math.Sin(time / 1.5)) * (transit.InTransit(time) ? 0.99 : 1) * (i == 200 ? 1.01 : 1);
                 curve.FitsPoints.Add(new FitsPoint(time, flux, flux, 500, 700));
             }
             curve.Normalise(star);
@@ -285,7 +286,8 @@ namespace KepCurve.Tests
             curve.Detrend(star, 31, 3, 3, 3, 0, 100, (percent, state) => progress.Add(percent));
 
             Assert.Equal(300, curve.Detrended.Count);
-            List<double> outside = curve.Detrended.Where(p => Math.Abs(p.Time - 121.5) > 0.3 && p.Time > 120.4 && p.Time < 125.6).Select(p => p.Flux).ToList();
+            // An outlier at point 200 is masked out of the trend, and so are its neighbours only.
+            List<double> outside = curve.Detrended.Where(p => Math.Abs(p.Time - 121.5) > 0.3 && Math.Abs(p.Time - 124.09) > 0.1 && p.Time > 120.4 && p.Time < 125.6).Select(p => p.Flux).ToList();
             Assert.True(outside.Max() - outside.Min() < 0.001, "trend left in");
             double inside = curve.Detrended.Where(p => Math.Abs(p.Time - 121.5) < 0.02).Average(p => p.Flux);
             Assert.Equal(0.99, inside / outside.Average(), 3);

@@ -1200,9 +1200,11 @@ namespace KepCurve
                 return (List<Boolean>)mask;
             }
 
+            // Only the flags as given are spread, so a flag set here does not spread again.
+            List<Boolean> flagged = new List<Boolean>(mask);
             for (int i = extendBy; i < mask.Count - extendBy; i++)
             {
-                if (mask[i])
+                if (flagged[i])
                 {
                     for (int j = 1; j < extendBy; j++)
                     {
