@@ -78,6 +78,14 @@ namespace KepCurve
             get { return star.Planets.Count == 0 ? null : (Planet)BindingContext[star.Planets].Current; }
         }
 
+        private static void ClearSeries(ChartControl chart)
+        {
+            foreach (XYSeries shown in new List<XYSeries>(chart.Series))
+            {
+                chart.RemoveSeries(shown);
+            }
+        }
+
         private static void Report(string message)
         {
             if (!String.IsNullOrWhiteSpace(message))
@@ -219,10 +227,7 @@ namespace KepCurve
         /// </summary>
         internal void Replot()
         {
-            foreach (XYSeries shown in new List<XYSeries>(plotChart.Series))
-            {
-                plotChart.RemoveSeries(shown);
-            }
+            ClearSeries(plotChart);
             LightCurve curve = SelectedCurve;
             string type = (string)plotTypeComboBox.SelectedItem;
             if (curve == null || type == null)
@@ -528,10 +533,7 @@ namespace KepCurve
         {
             starGrid.SelectedObject = star.StellarProposal;
             skyGroupImage.Skygroup = star.StellarProposal.SkyGroup;
-            foreach (XYSeries shown in new List<XYSeries>(hrChart.Series))
-            {
-                hrChart.RemoveSeries(shown);
-            }
+            ClearSeries(hrChart);
             classLabel.Text = "";
             if (star.Curves.Count == 0)
             {
@@ -587,10 +589,7 @@ namespace KepCurve
         /// </summary>
         private void ShowSkyMotion(LightCurve curve)
         {
-            foreach (XYSeries shown in new List<XYSeries>(skyChart.Series))
-            {
-                skyChart.RemoveSeries(shown);
-            }
+            ClearSeries(skyChart);
             if (curve != null && curve.IsDetrended)
             {
                 Run(() =>
@@ -636,10 +635,7 @@ namespace KepCurve
                     MessageBox.Show("No target pixel file for this curve");
                     return;
                 }
-                foreach (XYSeries shown in new List<XYSeries>(pixelChart.Series))
-                {
-                    pixelChart.RemoveSeries(shown);
-                }
+                ClearSeries(pixelChart);
                 XYSeries pixel = new XYSeries(curve.GetTargetPixels(x, y));
                 pixel.Colour = Color.Black;
                 pixel.Size = 2;
