@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
 
@@ -27,7 +28,9 @@ namespace KepCurve.Tests
                 {
                     if (!(open is EditProposalForm))
                     {
-                        dialogs.Add(open.Text + String.Join(" ", open.Controls.Cast<Control>().Select(c => c.Text)));
+                        // Mono's message box draws its text from a field of its own.
+                        dialogs.Add(String.Join(" ", open.GetType().GetFields(BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly)
+                            .Where(f => f.FieldType == typeof(string)).Select(f => f.GetValue(open))));
                         open.Close();
                     }
                 }
@@ -220,6 +223,30 @@ namespace KepCurve.Tests
             Assert.Same(planet.Proposal, editor.PlanetProposal);
             Assert.Equal(0.11, planet.RpRStar);
             Assert.Empty(dialogs);
+        }
+
+        [Fact]
+        public void ProposalEditorSaysWhenTheCurveHasNoSuchData()
+        {
+            Select(0);
+            AddPlanet();
+            // The user reads the message, then cancels the empty editor.
+            Timer cancel = new Timer();
+            cancel.Interval = 100;
+            cancel.Tick += (sender, e) =>
+            {
+                EditProposalForm editor = Application.OpenForms.OfType<EditProposalForm>().FirstOrDefault();
+                if (editor != null && dialogs.Count > 0)
+                {
+                    Gui.Field<Button>(editor, "cancelButton").PerformClick();
+                }
+            };
+            cancel.Start();
+
+            Gui.Field<Button>(form, "editProposalButton").PerformClick();
+            cancel.Dispose();
+
+            Assert.Contains(dialogs, text => text.Contains("No data for selected data type"));
         }
 
         [Fact]

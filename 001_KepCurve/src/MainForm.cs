@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.IO;
+using System.Threading;
 using System.Windows.Forms;
 
 namespace KepCurve
@@ -50,6 +51,9 @@ namespace KepCurve
             skyChart.LabelY = "Declination offset (degrees)";
             apertureImage.EnableSelection = true;
             apertureImage.SelectedPixelChanged += new SelectedPixelChanged(apertureImage_SelectedPixelChanged);
+            // What a window's event handlers throw, such as EditProposalForm's Load, goes to the user.
+            Application.ThreadException += new ThreadExceptionEventHandler(Application_ThreadException);
+            Disposed += (sender, e) => Application.ThreadException -= new ThreadExceptionEventHandler(Application_ThreadException);
             BindStar(star);
         }
 
@@ -76,6 +80,11 @@ namespace KepCurve
         private Planet SelectedPlanet
         {
             get { return star.Planets.Count == 0 ? null : (Planet)BindingContext[star.Planets].Current; }
+        }
+
+        private void Application_ThreadException(object sender, ThreadExceptionEventArgs e)
+        {
+            MessageBox.Show(e.Exception.Message);
         }
 
         private static void ClearSeries(ChartControl chart)
