@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Drawing;
 using System.IO;
 using System.Linq;
@@ -81,6 +82,12 @@ namespace KepCurve.Tests
             List<Exclusion> exclusions = new List<Exclusion> { new Exclusion(5, 6), new Exclusion(1, 9), new Exclusion(3, 4) };
             exclusions.Sort(new ExclusionComparerFactory(ExclusionComparison.End));
             Assert.Equal(new double[] { 4, 6, 9 }, exclusions.Select(e => e.End));
+
+            // A grid bound to the star's lists sorts them on a column.
+            SortableBindingList<Exclusion> bound = new SortableBindingList<Exclusion>();
+            exclusions.ForEach(bound.Add);
+            ((IBindingList)bound).ApplySort(TypeDescriptor.GetProperties(typeof(Exclusion))["Start"], ListSortDirection.Descending);
+            Assert.Equal(new double[] { 5, 3, 1 }, bound.Select(e => e.Start));
         }
 
         /// <summary>
