@@ -32,11 +32,6 @@ namespace KepCurve.Tests
             throw new MissingMethodException(owner.GetType().Name, name);
         }
 
-        public static void Click(object owner, string handler)
-        {
-            Call(owner, handler, owner, EventArgs.Empty);
-        }
-
         public static void Pump(Func<bool> until, int seconds = 60)
         {
             DateTime end = DateTime.Now.AddSeconds(seconds);

@@ -37,16 +37,6 @@ namespace KepCurve
             subClass = result.subClass;
         }
 
-        public HarvardClassification Class
-        {
-            get { return harvardClass; }
-        }
-
-        public double SubClass
-        {
-            get { return subClass; }
-        }
-
         /// <summary>
         /// Passes over an "sd" or "esd" prefix, reads the class letter and its number, and hands
         /// back the rest in extra: "G2V" gives G, 2 and "V".

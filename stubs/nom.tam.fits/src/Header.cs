@@ -95,7 +95,7 @@ namespace nom.tam.fits
             return (int)GetLongValue(key);
         }
 
-        public long GetLongValue(string key)
+        private long GetLongValue(string key)
         {
             double value = GetDoubleValue(key);
             return double.IsNaN(value) ? 0 : (long)value;
