@@ -68,17 +68,29 @@ namespace KepCurve.Tests
             return (LightCurve)list.SelectedItem;
         }
 
+        /// <summary>
+        /// Types each value into the new planet's row as a user does, then leaves the grid.
+        /// </summary>
         private Planet AddPlanet()
         {
             Get<TabControl>("tabControl").SelectedTab = Get<TabPage>("planetsTab");
             Gui.Field<Button>(form, "addPlanetButton").PerformClick();
-            Planet planet = form.Star.Planets.Single();
-            planet.Identifier = "b";
-            planet.Period = 2.5;
-            planet.TransitMidPoint = 121.5;
-            planet.RpRStar = 0.1;
-            Gui.Call(form, "planetsGrid_RowValidated", null, new DataGridViewCellEventArgs(0, 0));
-            return planet;
+            foreach (string[] typed in new[] { new[] { "RpRStar", "0.1" }, new[] { "Identifier", "b" }, new[] { "TransitMidPoint", "121.5" }, new[] { "Period", "2.5" } })
+            {
+                Type("planetsGrid", typed[0], typed[1]);
+            }
+            return form.Star.Planets.Single();
+        }
+
+        private void Type(string grid, string property, string text)
+        {
+            DataGridView view = Get<DataGridView>(grid);
+            view.CurrentCell = view.Rows[0].Cells.Cast<DataGridViewCell>().Single(c => c.OwningColumn.DataPropertyName == property);
+            view.BeginEdit(true);
+            view.EditingControl.Text = text;
+            view.EndEdit();
+            Get<ListBox>("curvesListBox").Select();
+            Application.DoEvents();
         }
 
         private LightCurve Detrend(int curve)
@@ -188,6 +200,15 @@ namespace KepCurve.Tests
             Assert.Equal(1, Get<DataGridView>("transitsGrid").Rows.Cast<DataGridViewRow>().Count(r => !r.IsNewRow));
             XYSeries orphan = chart.Series.Single(s => s.Colour == System.Drawing.Color.Red);
             Assert.All(orphan.Points, p => Assert.True(transit.InTransit(p.X)));
+
+            Planet planet = AddPlanet();
+            Get<TabControl>("tabControl").SelectedTab = Get<TabPage>("transitsTab");
+            Type("transitsGrid", "PlanetID", "b");
+            Assert.Equal("b", transit.PlanetID);
+            Assert.DoesNotContain(chart.Series, s => s.Colour == System.Drawing.Color.Red);
+            XYSeries marked = chart.Series.Single(s => s.Points.Any(p => transit.InTransit(p.X)));
+            Assert.Equal(planet.MarkerSize, marked.Size);
+            Assert.Equal(orphan.Points.Count, marked.Points.Count);
             Assert.Empty(dialogs);
         }
 
@@ -196,7 +217,10 @@ namespace KepCurve.Tests
         {
             Detrend(0);
             Planet planet = AddPlanet();
+            Assert.Equal(121.5, planet.TransitMidPoint);
             Assert.Equal(form.Star.StellarProposal.Radius, planet.StellarRadius);
+            Assert.False(double.IsNaN(planet.Duration));
+            Assert.Contains(Get<ChartControl>("plotChart").Series, s => s.Colour == planet.PredictedColour && s.Points.Count > 0);
             Assert.Equal(form.Star.StellarProposal.U1, planet.LinearLD);
             Assert.Equal(form.Star.StellarProposal.GetRSourceFromPeriod(2.5), planet.RSource);
             EditProposalForm editor = null;

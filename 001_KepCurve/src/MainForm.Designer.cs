@@ -356,7 +356,7 @@ namespace KepCurve
             this.planetsGrid.Dock = System.Windows.Forms.DockStyle.Fill;
             this.planetsGrid.Name = "planetsGrid";
             this.planetsGrid.TabIndex = 0;
-            this.planetsGrid.RowValidated += new System.Windows.Forms.DataGridViewCellEventHandler(this.planetsGrid_RowValidated);
+            this.planetsGrid.CellValueChanged += new System.Windows.Forms.DataGridViewCellEventHandler(this.planetsGrid_CellValueChanged);
             this.planetsGrid.DataBindingComplete += new System.Windows.Forms.DataGridViewBindingCompleteEventHandler(this.grid_DataBindingComplete);
             this.planetsGrid.DataError += new System.Windows.Forms.DataGridViewDataErrorEventHandler(this.grid_DataError);
             // 
@@ -403,6 +403,7 @@ namespace KepCurve
             this.transitsGrid.Dock = System.Windows.Forms.DockStyle.Fill;
             this.transitsGrid.Name = "transitsGrid";
             this.transitsGrid.TabIndex = 0;
+            this.transitsGrid.CellValueChanged += new System.Windows.Forms.DataGridViewCellEventHandler(this.transitsGrid_CellValueChanged);
             this.transitsGrid.DataBindingComplete += new System.Windows.Forms.DataGridViewBindingCompleteEventHandler(this.grid_DataBindingComplete);
             this.transitsGrid.DataError += new System.Windows.Forms.DataGridViewDataErrorEventHandler(this.grid_DataError);
             // 

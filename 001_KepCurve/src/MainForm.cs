@@ -474,14 +474,15 @@ namespace KepCurve
         }
 
         /// <summary>
-        /// A new planet for the user to fill in on the grid; it is fixed up once its row is left.
+        /// A new planet for the user to fill in on the grid; it is fixed up as each value is
+        /// committed (Mono's grid raises no RowValidated).
         /// </summary>
         private void addPlanetButton_Click(object sender, EventArgs e)
         {
             star.Planets.Add(new Planet());
         }
 
-        private void planetsGrid_RowValidated(object sender, DataGridViewCellEventArgs e)
+        private void planetsGrid_CellValueChanged(object sender, DataGridViewCellEventArgs e)
         {
             if (e.RowIndex < 0 || e.RowIndex >= star.Planets.Count)
             {
@@ -490,6 +491,12 @@ namespace KepCurve
             string message;
             star.Planets[e.RowIndex].Fixup(star, out message);
             Report(message);
+            Run(Replot);
+        }
+
+        private void transitsGrid_CellValueChanged(object sender, DataGridViewCellEventArgs e)
+        {
+            Run(Replot);
         }
 
         /// <summary>
