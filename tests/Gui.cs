@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
@@ -41,6 +43,28 @@ namespace KepCurve.Tests
                 System.Threading.Thread.Sleep(10);
             }
             Assert.True(until(), "timed out waiting");
+        }
+
+        /// <summary>
+        /// Closes any modal window but the proposal editor, as a user would, noting its text; it
+        /// would stop the test otherwise.
+        /// </summary>
+        public static Timer CloseDialogs(List<string> dialogs)
+        {
+            Timer watchdog = new Timer();
+            watchdog.Interval = 200;
+            watchdog.Tick += (sender, e) =>
+            {
+                foreach (Form open in Application.OpenForms.Cast<Form>().Where(f => f.Modal && !(f is EditProposalForm)).ToList())
+                {
+                    // Mono's message box draws its text from a field of its own.
+                    dialogs.Add(String.Join(" ", open.GetType().GetFields(BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly)
+                        .Where(f => f.FieldType == typeof(string)).Select(f => f.GetValue(open))));
+                    open.Close();
+                }
+            };
+            watchdog.Start();
+            return watchdog;
         }
 
         public static string DataFolder

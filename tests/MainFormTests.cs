@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
 
@@ -16,26 +15,11 @@ namespace KepCurve.Tests
         private MainForm form = new MainForm();
         private string folder = Gui.CopyOfStar();
         private List<string> dialogs = new List<string>();
-        private Timer watchdog = new Timer();
+        private Timer watchdog;
 
         public MainFormTests()
         {
-            // Any modal window left open would stop the test: close it and note its text.
-            watchdog.Interval = 200;
-            watchdog.Tick += (sender, e) =>
-            {
-                foreach (Form open in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
-                {
-                    if (!(open is EditProposalForm))
-                    {
-                        // Mono's message box draws its text from a field of its own.
-                        dialogs.Add(String.Join(" ", open.GetType().GetFields(BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly)
-                            .Where(f => f.FieldType == typeof(string)).Select(f => f.GetValue(open))));
-                        open.Close();
-                    }
-                }
-            };
-            watchdog.Start();
+            watchdog = Gui.CloseDialogs(dialogs);
             form.Show();
             form.ImportFolder(folder);
             Application.DoEvents();

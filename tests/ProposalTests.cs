@@ -97,6 +97,34 @@ namespace KepCurve.Tests
         }
 
         [Fact]
+        public void BlankFreedomKeepsTheParameterAndARefusedEditShowsWhatTheProposalHolds()
+        {
+            Open();
+            List<string> dialogs = new List<string>();
+            Timer watchdog = Gui.CloseDialogs(dialogs);
+            DataGridViewRow row = Row("P");
+            string fixedText = (string)row.Cells[2].Value;
+
+            // Mono's combo-box cell commits an empty value when its list opens.
+            row.Cells[2].Value = null;
+            row.Cells[3].Value = 0.05;
+            row.Cells[4].Value = 0.15;
+            row.Cells[5].Value = 5.0;
+            Assert.Equal(fixedText, row.Cells[2].Value);
+            Assert.Contains(dialogs, text => text.Contains("distribution"));
+            row.Cells[2].Value = "Unknown";
+            Assert.Equal(fixedText, row.Cells[2].Value);
+            Row("P").Cells[2].Value = TypeDescriptor.GetConverter(typeof(ParameterFreedom)).ConvertToString(ParameterFreedom.Global);
+            double before = planet.Proposal.WeightedSumOfResiduals;
+            Gui.Field<Button>(Gui.Field<ProposalControl>(form, "proposalControl"), "fitButton").PerformClick();
+            watchdog.Dispose();
+
+            Assert.True(planet.Proposal.WeightedSumOfResiduals < before);
+            Assert.True(Math.Abs(planet.Proposal.P - 0.1) < Math.Abs(0.085 - 0.1));
+            Assert.Equal(0.05, Row("P").Cells[3].Value);
+        }
+
+        [Fact]
         public void CancelPutsTheValuesBack()
         {
             Open();

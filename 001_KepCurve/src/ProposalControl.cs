@@ -67,20 +67,37 @@ namespace KepCurve
             rowParameters.Clear();
             if (proposal != null)
             {
-                AddRows(proposal.FixedParameters, ParameterFreedom.None);
-                AddRows(proposal.GlobalParameters, ParameterFreedom.Global);
-                AddRows(proposal.PerTransitParameters, ParameterFreedom.PerTransit);
+                AddRows(proposal.FixedParameters);
+                AddRows(proposal.GlobalParameters);
+                AddRows(proposal.PerTransitParameters);
             }
             filling = false;
         }
 
-        private void AddRows(List<PlanetParameter> parameters, ParameterFreedom freedom)
+        private void AddRows(List<PlanetParameter> parameters)
         {
             foreach (PlanetParameter parameter in parameters)
             {
-                parameterGrid.Rows.Add(parameter.Name, parameter.Value, freedomColumn.Items[(int)freedom], parameter.MinimumValue, parameter.MaximumValue, parameter.Variance);
+                parameterGrid.Rows.Add(RowValues(parameter));
                 rowParameters.Add(parameter);
             }
+        }
+
+        /// <summary>
+        /// A parameter's row as the proposal holds it.
+        /// </summary>
+        private object[] RowValues(PlanetParameter parameter)
+        {
+            return new object[] { parameter.Name, parameter.Value, freedomColumn.Items[(int)FreedomOf(parameter)], parameter.MinimumValue, parameter.MaximumValue, parameter.Variance };
+        }
+
+        /// <summary>
+        /// The freedom of the list that holds the parameter.
+        /// </summary>
+        private ParameterFreedom FreedomOf(PlanetParameter parameter)
+        {
+            return proposal.GlobalParameters.Contains(parameter) ? ParameterFreedom.Global
+                : proposal.PerTransitParameters.Contains(parameter) ? ParameterFreedom.PerTransit : ParameterFreedom.None;
         }
 
         private void Redraw()
@@ -126,7 +143,10 @@ namespace KepCurve
             }
             else if (e.ColumnIndex != nameColumn.Index)
             {
-                ParameterFreedom freedom = (ParameterFreedom)freedomColumn.Items.IndexOf(cells[freedomColumn.Index].Value);
+                // A blank or unknown freedom, such as Mono's combo-box cell commits when its list
+                // opens, keeps the present one.
+                int index = freedomColumn.Items.IndexOf(cells[freedomColumn.Index].Value);
+                ParameterFreedom freedom = index < 0 ? FreedomOf(parameter) : (ParameterFreedom)index;
                 try
                 {
                     proposal.ConfigureParameter(parameter.Name, freedom, Convert.ToDouble(cells[minimumColumn.Index].Value),
@@ -136,6 +156,10 @@ namespace KepCurve
                 {
                     MessageBox.Show(ex.Message);
                 }
+                // Refused or not, the row shows what the proposal holds.
+                filling = true;
+                parameterGrid.Rows[e.RowIndex].SetValues(RowValues(parameter));
+                filling = false;
             }
         }
 
