@@ -132,6 +132,29 @@ namespace KepCurve.Tests
             Assert.False(star.InPredictedTransit(121.5, planet));
             Assert.True(star.InOrphanTransit(200));
             Assert.Equal(1, star.NumberOfTransits(planet));
+
+            // The in-transit phases run from 0.496 to 0.504 whatever order the points come in.
+            double max, min;
+            new LightCurve().GetPhase(planet, new List<Point> { new Point(121.51, 1, 0, 0, 0.504), new Point(121.49, 1, 0, 0, 0.496), new Point(123, 1, 0, 0, 0.1) }, out max, out min);
+            Assert.Equal(new double[] { 0.496, 0.504 }, new double[] { min, max });
+        }
+
+        /// <summary>
+        /// Kepler's third law: four times the orbit takes eight times the period. A semi-major axis
+        /// read from an older file sets a/R* through the star's radius.
+        /// </summary>
+        [Fact]
+        public void PlanetOrbitFollowsKeplersThirdLaw()
+        {
+            Planet planet = new Planet();
+            planet.Period = 10;
+            planet.ARStar = 20;
+            Assert.Equal(80, planet.GetPeriodFromARStar(80, 0), 9);
+
+            planet.StellarRadius = 1;
+            planet.SemiMajorAxisXML = "0.0465";
+            Assert.Equal(0.0465, planet.SemiMajorAxis, 9);
+            Assert.Equal(696342.0 / (0.0465 * 149597871.0), planet.RSource, 9);
         }
 
         /// <summary>
@@ -176,6 +199,27 @@ namespace KepCurve.Tests
             Assert.Equal("M1.5", spectral.ToString());
             Assert.Equal("VI", extra);
             Assert.False(SpectralClass.TryParse("X5V", out spectral, out extra));
+
+            LuminosityClass giant = new LuminosityClass("IIIb");
+            Assert.Equal(new object[] { YerkesClassification.III, YerkesSubClassification.b }, new object[] { giant.Class, giant.SubClass });
+            Assert.Equal(YerkesClassification.VI, Gui.Field<LuminosityClass>(new StellarClass("sdK5", model), "luminosityClass").Class);
+        }
+
+        /// <summary>
+        /// A star hotter or redder than every row of the table, or with no Kepler temperature, has
+        /// no model rather than a failure.
+        /// </summary>
+        [Fact]
+        public void AStarOffTheTableGetsANaNModel()
+        {
+            StellarProposal proposal = SunLike();
+            proposal.Jmagnitude2MASS = 14.0;
+            StellarModel red = StellarModelFactory.GenerateModel(proposal, true);
+            Assert.True(double.IsNaN(red.Temperature) && double.IsNaN(red.Mv));
+            Assert.Null(red.MinClass);
+
+            StellarModel unknown = StellarModelFactory.GenerateInitialModel(new StellarProposal());
+            Assert.True(double.IsNaN(unknown.Temperature));
         }
 
         [Fact]
@@ -191,9 +235,38 @@ namespace KepCurve.Tests
             Assert.Equal((0.2586 + 0.2851) / 2, quadratic.Coefficients[1], 10);
             Assert.Null(factory.GetQuadraticFunction(9000, 4.44, 0));
 
+            // The grid point below [M/H] -0.7 is -1.0, which the table does not hold.
+            Assert.Null(factory.GetQuadraticFunction(5778, 4.44, -0.7));
+            Assert.NotNull(factory.GetQuadraticFunction(5778, 4.44, -0.3));
+
             string missing = "";
             Assert.Null(new LimbDarkeningFactory(99, ref missing).GetQuadraticFunction(5778, 4.44, 0));
             Assert.Contains("kepler.ch_99_100.ld does not exist", missing);
+
+            // A row cut short keeps its place, and a comma-decimal locale reads the same table.
+            string table = Path.Combine(System.Windows.Forms.Application.StartupPath, "kepler.ch_99_100.ld");
+            List<string> lines = File.ReadAllLines(Path.Combine(System.Windows.Forms.Application.StartupPath, "kepler.ch_41_42.ld")).ToList();
+            int first = lines.FindIndex(l => !l.StartsWith("#"));
+            lines[first] = "0.1 0.2";
+            File.WriteAllLines(table, lines);
+            System.Globalization.CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            try
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+                Assert.Equal(quadratic.Coefficients, new LimbDarkeningFactory(99, ref msg).GetQuadraticFunction(5778, 4.44, 0).Coefficients);
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+                File.Delete(table);
+            }
+        }
+
+        [Fact]
+        public void TerminatingHypergeometricSeriesIsFiniteAtOne()
+        {
+            Assert.Equal(-1, GaussHypergeometric.hyp2f1(-1, 2, 1, 1), 12);
+            Assert.Equal(0, GaussHypergeometric.hyp2f1(-1, 1, 1, 1), 12);
         }
 
         [Fact]
@@ -263,6 +336,99 @@ namespace KepCurve.Tests
             Assert.Equal(curve.Normalised.Count, curveBack.Normalised.Count);
             Assert.Equal(curve.Normalised[10].Flux, curveBack.Normalised[10].Flux);
             Assert.Equal(3, curveBack.Aperture.Pixels[1][1]);
+        }
+
+        /// <summary>
+        /// Raw flux scatters ten times as much as corrected flux; each is culled at three times its
+        /// own deviation, which drops only the raw outlier.
+        /// </summary>
+        [Fact]
+        public void NormaliseCullsEachSeriesByItsOwnScatter()
+        {
+            LightCurve curve = new LightCurve(false, 3, 3);
+            for (int i = 0; i < 200; i++)
+            {
+                curve.FitsPoints.Add(new FitsPoint(120 + i * Constants.LongCadenceDelta, 1000 * (1 + 0.01 * Math.Sin(i * 1.3) + (i == 50 ? 0.1 : 0)), 1000 * (1 + 0.001 * Math.Sin(i * 1.3)), 0, 0));
+            }
+            curve.Normalise(new Star());
+
+            Assert.Equal(200, curve.Normalised.Count);
+            Assert.Equal(199, curve.NormalisedRaw.Count);
+            Assert.DoesNotContain(curve.NormalisedRaw, p => p.Flux > 1.05);
+        }
+
+        /// <summary>
+        /// Mid-transit, a planet of half the star's radius blocks the limb-darkened disc's centre:
+        /// the model's flux is what a sum over the disc gives.
+        /// </summary>
+        [Fact]
+        public void LimbDarkenedModelMatchesTheDiscAndValidNeedsEveryParameter()
+        {
+            PlanetProposal proposal = new PlanetProposal();
+            Assert.False(proposal.Valid);
+            proposal.Period = 2.5;
+            proposal.RSource = 0.1;
+            proposal.P = 0.5;
+            proposal.U1 = 0.4;
+            proposal.U2 = 0.3;
+            proposal.TransitMidPoint = 121.5;
+            Assert.True(proposal.Valid);
+
+            double blocked = 0, total = 0;
+            for (int i = 0; i < 20000; i++)
+            {
+                double r = (i + 0.5) / 20000, mu = Math.Sqrt(1 - r * r);
+                double ring = (1 - 0.4 * (1 - mu) - 0.3 * (1 - mu) * (1 - mu)) * r;
+                total += ring;
+                blocked += r < 0.5 ? ring : 0;
+            }
+            Assert.Equal(1 - blocked / total, proposal.LimbDarkenedMidTransitFlux(), 5);
+
+            proposal.Eccentricity = 1;
+            Assert.False(proposal.Valid);
+            proposal.Eccentricity = 0;
+            proposal.U2 = double.NaN;
+            Assert.False(proposal.Valid);
+        }
+
+        /// <summary>
+        /// A negative quadratic coefficient spreads its guesses by its size.
+        /// </summary>
+        [Fact]
+        public void NegativeParameterIsSpreadByItsSize()
+        {
+            PlanetProposal proposal = new PlanetProposal();
+            proposal.U2 = -0.05;
+            proposal.StartEdit();
+            proposal.ConfigureParameter("U2", ParameterFreedom.Global, double.NaN, double.NaN, 10);
+            PlanetParameter u2 = proposal.GetParameter("U2");
+
+            u2.SetGuess(-0.1);
+            u2.AcceptGuess();
+            u2.MakeGuess();
+
+            Assert.InRange(u2.GuessedValue, -0.2, 0);
+        }
+
+        [Fact]
+        public void NormalisedSeriesShowsItsScaledValues()
+        {
+            XYSeries series = new XYSeries(new List<XYPoint> { new XYPoint(0, 10), new XYPoint(1, 30), new XYPoint(2, 20) });
+            series.NomaliseY();
+            Assert.Equal(new double[] { 0, 1, 0.5 }, series.YValues);
+            Assert.Equal(1, series.MaxY);
+        }
+
+        [Fact]
+        public void WildcardFilterMatchesOtherCharactersAsThemselves()
+        {
+            PropertyDescriptor identifier = TypeDescriptor.GetProperties(typeof(Planet))["Identifier"];
+            ObjectListView.StringComparerPredicate filter = new ObjectListView.StringComparerPredicate(identifier, "K.(*", ObjectListView.RelationalOperator.Equal);
+            Planet planet = new Planet();
+            planet.Identifier = "K.(b";
+            Assert.True(filter.Matches(planet));
+            planet.Identifier = "Kx(b";
+            Assert.False(filter.Matches(planet));
         }
 
         /// <summary>

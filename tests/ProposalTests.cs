@@ -139,6 +139,17 @@ namespace KepCurve.Tests
         }
 
         [Fact]
+        public void ClosingTheWindowPutsTheValuesBack()
+        {
+            Open();
+            Row("P").Cells[1].Value = 0.095;
+
+            form.Close();
+
+            Assert.Equal(0.085, planet.RpRStar);
+        }
+
+        [Fact]
         public void TypedValueEnablesApplyAndSurvivesOk()
         {
             Open();

@@ -15,6 +15,7 @@ namespace KepCurve
         {
             InitializeComponent();
             Load += new EventHandler(EditProposalForm_Load);
+            FormClosing += new FormClosingEventHandler(EditProposalForm_FormClosing);
             proposalControl.ParameterChanged += new ParameterChanged(proposalControl_ParameterChanged);
         }
 
@@ -141,6 +142,17 @@ namespace KepCurve
             if (proposal != null)
             {
                 proposal.CancelEdit();
+            }
+        }
+
+        /// <summary>
+        /// Closing the window any way but OK, such as with its close box, reverts like Cancel.
+        /// </summary>
+        void EditProposalForm_FormClosing(object sender, FormClosingEventArgs e)
+        {
+            if (DialogResult != DialogResult.OK)
+            {
+                cancelButton_Click(sender, e);
             }
         }
     }

@@ -595,11 +595,11 @@ namespace KepCurve
             {
                 if (planet.InTransit(point.Time))
                 {
-                    if (point.Time < minInTransitPhase)
+                    if (point.Phase < minInTransitPhase)
                     {
                         minInTransitPhase = point.Phase;
                     }
-                    if (point.Time > maxInTransitPhase)
+                    if (point.Phase > maxInTransitPhase)
                     {
                         maxInTransitPhase = point.Phase;
                     }
@@ -1083,9 +1083,9 @@ namespace KepCurve
         }
 
         /// <summary>
-        /// Limits are multiples of the standard deviation of normalised corrected flux, measured
-        /// around 1. Example: deviation 0.001, UpperLimit 3 and LowerLimit 5 keep 0.995 &lt; flux
-        /// &lt; 1.003, with both bounds excluded. If UpperLimit is zero or negative, upperL &gt; 0
+        /// Limits are multiples of the standard deviation of each normalised series, corrected or
+        /// raw, measured around 1. Example: deviation 0.001, UpperLimit 3 and LowerLimit 5 keep
+        /// 0.995 &lt; flux &lt; 1.003, with both bounds excluded. If UpperLimit is zero or negative, upperL &gt; 0
         /// fails and every point is dropped.
         /// </summary>
         public  void Cull()
@@ -1108,6 +1108,8 @@ namespace KepCurve
             normalised = newNormalised;
 
             normalisedDeviation = StandardDeviation(GetNormalisedFlux(true));
+            upperL = upperLimit * normalisedDeviation;
+            lowerL = lowerLimit * normalisedDeviation;
 
             newNormalised = new List<Point>();
             foreach (Point bad in NormalisedRaw)

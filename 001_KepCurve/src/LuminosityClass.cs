@@ -91,10 +91,15 @@ namespace KepCurve
                 return false;
             }
 
-            // Only the first character is read as the main class and everything after it is tried
-            // as the subclass, so "Ia" splits into "I" and "a".
-            string s = value.Substring(0, 1);
-            string sp = value.Substring(1);
+            // The leading roman numerals are read as the main class and everything after them is
+            // tried as the subclass, so "Ia" splits into "I" and "a", and "IVb" into "IV" and "b".
+            int length = 0;
+            while (length < value.Length && (value[length] == 'I' || value[length] == 'V'))
+            {
+                length++;
+            }
+            string s = value.Substring(0, length);
+            string sp = value.Substring(length);
             YerkesClassification c = YerkesClassification.Unknown;
             if (Enum.TryParse(s, out c))
             {

@@ -323,10 +323,17 @@ new BVentry("Y0V",350,2.540,double.NaN,double.NaN,double.NaN,double.NaN,double.N
         /// Every column is interpolated linearly between the minIndex and maxIndex rows using the
         /// same fraction. Columns that are NaN in either row come out NaN. Classification is
         /// cleared because an interpolated star has no single class. minClass and maxClass keep the
-        /// two bracketing classes instead.
+        /// two bracketing classes instead. A star off the table (an index of -1) gets a model of
+        /// NaN columns and no bracketing classes.
         /// </summary>
         private void CalculateModel(double fraction)
         {
+            if (minIndex < 0 || maxIndex < 0)
+            {
+                model = new BVentry("", double.NaN, double.NaN, double.NaN, double.NaN, double.NaN, double.NaN, double.NaN, double.NaN, double.NaN, double.NaN, double.NaN, double.NaN, double.NaN, double.NaN, double.NaN, double.NaN, double.NaN, double.NaN);
+                minClass = maxClass = null;
+                return;
+            }
             model.Classification = "";
             model.Teff = Interpolate(mainSequenceParameters[minIndex].Teff, mainSequenceParameters[maxIndex].Teff, fraction);
             model.logT = Interpolate(mainSequenceParameters[minIndex].logT, mainSequenceParameters[maxIndex].logT, fraction);
@@ -368,8 +375,8 @@ new BVentry("Y0V",350,2.540,double.NaN,double.NaN,double.NaN,double.NaN,double.N
                 this.minIndex = MinIndexFromTemperature(effectiveTemperature);
                 this.maxIndex = MaxIndexFromTemperature(effectiveTemperature);
 
-                double minTeff = mainSequenceParameters[minIndex].Teff;
-                double maxTeff = mainSequenceParameters[maxIndex].Teff;
+                double minTeff = minIndex < 0 ? double.NaN : mainSequenceParameters[minIndex].Teff;
+                double maxTeff = maxIndex < 0 ? double.NaN : mainSequenceParameters[maxIndex].Teff;
 
                 this.fraction = ((double)effectiveTemperature - (double)minTeff) / ((double)maxTeff - (double)minTeff);
 
@@ -519,8 +526,8 @@ new BVentry("Y0V",350,2.540,double.NaN,double.NaN,double.NaN,double.NaN,double.N
                 this.minIndex = MinIndexFromTemperature(finalTemperature);
                 this.maxIndex = MaxIndexFromTemperature(finalTemperature);
 
-                double minTeff = mainSequenceParameters[minIndex].Teff;
-                double maxTeff = mainSequenceParameters[maxIndex].Teff;
+                double minTeff = minIndex < 0 ? double.NaN : mainSequenceParameters[minIndex].Teff;
+                double maxTeff = maxIndex < 0 ? double.NaN : mainSequenceParameters[maxIndex].Teff;
 
                 this.fraction = ((double)finalTemperature - (double)minTeff) / ((double)maxTeff - (double)minTeff);
 
@@ -535,8 +542,8 @@ new BVentry("Y0V",350,2.540,double.NaN,double.NaN,double.NaN,double.NaN,double.N
             this.minIndex = MinIndexFromTemperature(effectiveTemperature);
             this.maxIndex = MaxIndexFromTemperature(effectiveTemperature);
 
-            double minTeff = mainSequenceParameters[minIndex].Teff;
-            double maxTeff = mainSequenceParameters[maxIndex].Teff;
+            double minTeff = minIndex < 0 ? double.NaN : mainSequenceParameters[minIndex].Teff;
+            double maxTeff = maxIndex < 0 ? double.NaN : mainSequenceParameters[maxIndex].Teff;
 
             // The fraction runs from 0 at the hotter row to 1 at the cooler row, because both the
             // numerator and denominator are measured from minTeff.

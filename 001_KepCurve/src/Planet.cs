@@ -181,7 +181,7 @@ namespace KepCurve
                     if (!Double.IsNaN(stellarRadius))
                     {
                         // Convert semi-major axis from AU to a/R*; 1 AU = 149597871 km; 1 R = 696342 km
-                        double AU = (SemiMajorAxis * 149597871.0) / ((stellarRadius * 696342.0));
+                        double AU = (semiMajorAxis * 149597871.0) / ((stellarRadius * 696342.0));
                         double rsource = 1.0 / AU;
                         proposal.RSource = rsource;
                         NotifyPropertyChanged("RSource");
@@ -744,14 +744,15 @@ namespace KepCurve
 
         /// <summary>
         /// Kepler's third law scaled from this planet's own period and ARStar; basePeriod is not
-        /// used. This is P2 = sqrt(r^3/P^2) in years, converted back to days.
+        /// used. With r = aRStar / ARStar this is P2 = sqrt(r^3 P^2) in years, converted back to
+        /// days.
         /// </summary>
         public double GetPeriodFromARStar(double aRStar, double basePeriod)
         {
-            double ar1 = (ARStar / aRStar);
+            double ar1 = (aRStar / ARStar);
             // Convert base period from days to years
             double period = (Period / 365.256363004);
-            double p2 = Math.Sqrt((ar1 * ar1 * ar1) / (period * period));
+            double p2 = Math.Sqrt((ar1 * ar1 * ar1) * (period * period));
             // Return period in days
             return p2 * 365.256363004;
         }

@@ -42,10 +42,10 @@ namespace KepCurve
 
             if (!double.IsNaN(initialValue) && !double.IsNaN(varianceFromInitial))
             {
-                // The spread is varianceFromInitial percent of the initial value, e.g. initial 2.5
-                // with 10 gives a standard deviation of 0.25. If either value is NaN, the default
-                // Normal (mean 0, deviation 1) stays.
-                distribution = new Normal(initialValue, initialValue * varianceFromInitial / 100);
+                // The spread is varianceFromInitial percent of the initial value's size, e.g.
+                // initial 2.5 or -2.5 with 10 gives a standard deviation of 0.25. If either value
+                // is NaN, the default Normal (mean 0, deviation 1) stays.
+                distribution = new Normal(initialValue, Math.Abs(initialValue) * varianceFromInitial / 100);
             }
 
             if (obj == null) { throw new Exception("Object is null"); }
@@ -67,7 +67,7 @@ namespace KepCurve
 
             if (!double.IsNaN(initialValue) && !double.IsNaN(varianceFromInitial))
             {
-                distribution = new Normal(initialValue, initialValue * varianceFromInitial / 100);
+                distribution = new Normal(initialValue, Math.Abs(initialValue) * varianceFromInitial / 100);
             }
 
             if (obj == null) { throw new Exception("Object is null"); }
@@ -109,7 +109,7 @@ namespace KepCurve
                 varianceFromInitial = value;
                 // Rebuilt around initialValue, whereas AcceptGuess centres it on the last accepted
                 // value.
-                distribution = new Normal(initialValue, initialValue * varianceFromInitial / 100);
+                distribution = new Normal(initialValue, Math.Abs(initialValue) * varianceFromInitial / 100);
             }
         }
 
@@ -148,8 +148,8 @@ namespace KepCurve
             currentValue = guessedValue;
             property.SetValue(obj, currentValue);
             // Recentre on the accepted value so later guesses walk from there; the spread scales
-            // with it, e.g. 3.0 at 10 percent gives 0.3.
-            distribution = new Normal(currentValue, currentValue * varianceFromInitial / 100);
+            // with its size, e.g. 3.0 or -3.0 at 10 percent gives 0.3.
+            distribution = new Normal(currentValue, Math.Abs(currentValue) * varianceFromInitial / 100);
         }
 
         public void SetGuess(double value)

@@ -331,20 +331,20 @@ namespace KepCurve
         {
             get
             {
-                if (this.Period == Double.NaN ||
-                    this.Inclination == Double.NaN ||
-                    this.RSource == Double.NaN)
+                if (Double.IsNaN(this.Period) ||
+                    Double.IsNaN(this.Inclination) ||
+                    Double.IsNaN(this.RSource))
                     return false;
-                else if (this.P == Double.NaN ||
-                    this.U1 == Double.NaN ||
-                    this.U1 == Double.NaN)
+                else if (Double.IsNaN(this.P) ||
+                    Double.IsNaN(this.U1) ||
+                    Double.IsNaN(this.U2))
                     return false;
-                else if (this.Eccentricity == Double.NaN ||
-                    this.LongitudeOfPericentre == Double.NaN)
+                else if (Double.IsNaN(this.Eccentricity) ||
+                    Double.IsNaN(this.LongitudeOfPericentre))
                     return false;
                 else if (P == 0.0)
                     return false;
-                else if (Eccentricity < 0.0 || Eccentricity > 90.0)
+                else if (Eccentricity < 0.0 || Eccentricity >= 1.0)
                     return false;
                 else if (LongitudeOfPericentre < 0 || LongitudeOfPericentre > 360.0)
                     return false;
@@ -873,7 +873,7 @@ namespace KepCurve
             // Quadratic limb-darkening coefficients are re-expressed in the linear-plus-quadratic
             // form used by the lambda and eta terms.
             double uAlpha = u1 + 2.0 * u2;
-            double uBeta = -u1;
+            double uBeta = -u2;
             // Normalises the total disc brightness to 1. For u1 = 0.4 and u2 = 0.2 this is 1 -
             // 0.133 - 0.033 = 0.833.
             double unitNormalization = 1.0 - u1 / 3.0 - u2 / 6.0;

@@ -82,7 +82,8 @@ namespace KepCurve
 				{
 					if (String.IsNullOrWhiteSpace(extra))
 					{
-						luminosityClass = new LuminosityClass("V");
+						// The prefix alone gives the subdwarf class.
+						luminosityClass = new LuminosityClass("VI");
 					}
 					// else it's a luminosity class that we've already made
 				}

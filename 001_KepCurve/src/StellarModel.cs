@@ -309,7 +309,7 @@ namespace KepCurve
 			
 			private static double AbsoluteMagnitudeFromLuminosity(double luminosity)
 			{
-				return 4.83 + 2.5*Math.Log10(luminosity);
+				return 4.83 - 2.5*Math.Log10(luminosity);
 			}
 		
 		public virtual double GetBVindexFromClass(string clss)

@@ -419,6 +419,8 @@ namespace KepCurve
                 {
                     p.Y = (p.Y - minY) / yRange;
                 }
+                // The range and the value arrays follow the scaled points.
+                UpdateValues(true);
             }
         }
 

@@ -80,6 +80,7 @@ namespace KepCurve
             float xPosition = lineNumber * interval;
 
             gfx.DrawLine(pen, xPosition, this.ClientRectangle.Top, xPosition, this.ClientRectangle.Bottom);
+            pen.Dispose();
         }
 
         private void DrawLastVerticalLine(Graphics gfx, Color lineColour, int thickness)
@@ -87,6 +88,7 @@ namespace KepCurve
             Pen pen = new Pen(lineColour, thickness);
 
             gfx.DrawLine(pen, this.ClientRectangle.Right - 1, this.ClientRectangle.Top, this.ClientRectangle.Right - 1, this.ClientRectangle.Bottom);
+            pen.Dispose();
         }
 
         private void DrawHorizontalLine(Graphics gfx, int lineNumber, int numLines, Color lineColour, int thickness)
@@ -97,6 +99,7 @@ namespace KepCurve
             float yPosition = lineNumber * interval;
 
             gfx.DrawLine(pen, this.ClientRectangle.Left, yPosition, this.ClientRectangle.Right, yPosition);
+            pen.Dispose();
         }
 
         private void DrawLastHorizontalLine(Graphics gfx, Color lineColour, int thickness)
@@ -104,6 +107,7 @@ namespace KepCurve
             Pen pen = new Pen(lineColour, thickness);
 
             gfx.DrawLine(pen, this.ClientRectangle.Left, this.ClientRectangle.Bottom - 1, this.ClientRectangle.Right, this.ClientRectangle.Bottom - 1);
+            pen.Dispose();
         }
 
         private void DrawGrid(Graphics gfx) // draw the image
@@ -132,6 +136,7 @@ namespace KepCurve
             float height = (float)this.ClientRectangle.Height / (float)numHorizontal;
 
             gfx.FillRectangle(brush, x * width, y * height, width, height);
+            brush.Dispose();
         }
 
         private void DrawPixels(Graphics gfx)
@@ -199,6 +204,7 @@ namespace KepCurve
 
             gfx.DrawLine(pen, screenX, startY, screenX, endY);
             gfx.DrawLine(pen, startX, screenY2, endX, screenY2);
+            pen.Dispose();
         }
 
         protected override void OnPaint(PaintEventArgs e)

@@ -46,12 +46,14 @@ namespace KepCurve
 			float spacing = ClientRectangle.Width / numLines;	
 			float x = lineNumber * spacing;
 			gfx.DrawLine(pen, x, ClientRectangle.Top, x, ClientRectangle.Bottom);	
+			pen.Dispose();
 		}
 		private void DrawLastVerticalLine(Graphics gfx, Color lineColour, int thickness)
 		{	
 			Pen pen = new Pen(lineColour, thickness);	
 			gfx.DrawLine(pen, ClientRectangle.Right-1, ClientRectangle.Top, 
 							ClientRectangle.Right-1, ClientRectangle.Bottom);	
+			pen.Dispose();
 		}
 		private void DrawHorizontalLine(Graphics gfx, int lineNumber, int numLines, Color lineColour, int thickness)
 		{	
@@ -59,12 +61,14 @@ namespace KepCurve
 			float spacing = ClientRectangle.Height / numLines;
 			float y = lineNumber * spacing;	
 			gfx.DrawLine(pen, ClientRectangle.Left, y, ClientRectangle.Right, y);	
+			pen.Dispose();
 		}
 		private void DrawLastHorizontalLine(Graphics gfx, Color lineColour, int thickness)
 		{	
 			Pen pen = new Pen(lineColour, thickness);	
 			gfx.DrawLine(pen, ClientRectangle.Left, ClientRectangle.Bottom-1, 
 						ClientRectangle.Right, ClientRectangle.Bottom-1);	
+			pen.Dispose();
 		}
 		private void DrawGrid(Graphics gfx)
 		{	
@@ -85,6 +89,7 @@ namespace KepCurve
 		  float spacingX = ClientRectangle.Width / ccdArrayImage.numHorizontal;	
 		  float spacingY = ClientRectangle.Height / ccdArrayImage.numVertical;	
 		  gfx.FillRectangle(brush, x * spacingX, y * spacingY, spacingX, spacingY);	
+		  brush.Dispose();
 		}
 		private void DrawModules(Graphics gfx)
 		{	

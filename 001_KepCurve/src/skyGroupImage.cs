@@ -75,6 +75,7 @@ namespace KepCurve
             float xPosition = lineNumber * interval;
 
             gfx.DrawLine(pen, xPosition, 0, xPosition, bitmap.Height);
+            pen.Dispose();
         }
 
         private void DrawLastVerticalLine(Graphics gfx, Bitmap bitmap, Color lineColour, int thickness)
@@ -82,6 +83,7 @@ namespace KepCurve
             Pen pen = new Pen(lineColour, thickness);
 
             gfx.DrawLine(pen, bitmap.Width - 1, 0, bitmap.Width - 1, bitmap.Height);
+            pen.Dispose();
         }
 
         private void DrawHorizontalLine(Graphics gfx, Bitmap bitmap, int lineNumber, int numLines, Color lineColour, int thickness)
@@ -92,6 +94,7 @@ namespace KepCurve
             float yPosition = lineNumber * interval;
 
             gfx.DrawLine(pen, 0, yPosition, bitmap.Width, yPosition);
+            pen.Dispose();
         }
 
         private void DrawLastHorizontalLine(Graphics gfx, Bitmap bitmap, Color lineColour, int thickness)
@@ -99,6 +102,7 @@ namespace KepCurve
             Pen pen = new Pen(lineColour, thickness);
 
             gfx.DrawLine(pen, 0, bitmap.Height - 1, bitmap.Width, bitmap.Height - 1);
+            pen.Dispose();
         }
 
         private void DrawGrid(Graphics gfx, Bitmap bitmap) // draw the image
@@ -129,6 +133,7 @@ namespace KepCurve
             float height = bitmap.Height / numVertical;
 
             gfx.FillRectangle(brush, x * width, y * height, width, height);
+            brush.Dispose();
         }
 
         /// <summary>
@@ -235,6 +240,7 @@ namespace KepCurve
             brush.Dispose(); // destroy the paint brushes
 
             tmp_g.Dispose(); // destroy the graphics
+            bitmap.Dispose();
         }
 
         private void Setup()

@@ -119,12 +119,14 @@ namespace KepCurve
         {
             Pen p = new Pen(lineColour, thickness);
             gfx.DrawLine(p, 0, 5, this.ClientRectangle.Width, 5);
+            p.Dispose();
         }
 
         private void DrawLine(Graphics gfx, int x, int y, int length, Color lineColour, int thickness)
         {
             Pen p = new Pen(lineColour, thickness);
             gfx.DrawLine(p, x, y, x, y + length);
+            p.Dispose();
         }
 
         private float DrawMajorTick(Graphics gfx, int x, Color lineColour, int thickness, string text)
@@ -222,7 +224,7 @@ namespace KepCurve
                         // Label width counted in minor-tick widths and divided by 10 gives how
                         // many following major ticks stay unlabelled. A 45 px label with 3 px
                         // minor ticks gives 15, so one label is skipped.
-                        int s = System.Convert.ToInt32(w / this.MinorWidth(x, minor));
+                        int s = System.Convert.ToInt32(Math.Min(w / this.MinorWidth(x, minor), int.MaxValue));
                         surpress = s / 10;
                     }
                 }

@@ -76,9 +76,10 @@ namespace TransitAnalysis
             }
 
             //If c = 0,-1,-2,...
-            if (d <= 0.0 && x == 1.0)
+            if (d <= 0.0 && x == 1.0 && !(sa || sb))
             {
-                // At x = 1 with c - a - b <= 0 the sum is not finite.
+                // At x = 1 with c - a - b <= 0 the sum is not finite, unless it ends after
+                // finitely many terms.
                 Console.WriteLine("d < 0 && x == 1");
                 return Double.NaN;
             }
@@ -551,7 +552,9 @@ namespace TransitAnalysis
 
             } while (Math.Abs(hv / y) > machinePrecision);
 
-            loss = machinePrecision * loss / Math.Abs(y) + machinePrecision * n;
+            // A sum of exactly 0 can only come from a series that ended, so it has no relative
+            // error to estimate.
+            loss = (y == 0.0 ? 0.0 : machinePrecision * loss / Math.Abs(y)) + machinePrecision * n;
 
             return y;
 

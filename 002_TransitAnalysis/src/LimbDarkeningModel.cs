@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic; 
 using System.Linq; 
 using System.IO; 
+using System.Globalization;
 using System.Windows.Forms;
 
 namespace TransitAnalysis
@@ -89,22 +90,24 @@ namespace TransitAnalysis
 
             if (fi.Exists)
             {
-                StreamReader sr = new StreamReader(filePath);
-                string s = String.Empty;
-                while ((s = sr.ReadLine()) != null)
+                using (StreamReader sr = new StreamReader(filePath))
                 {
-                    // Lines starting with '#' and blank lines are skipped. Every other line needs
-                    // three integers, or parsing throws.
-                    if (!s.StartsWith("#") && s.Length > 0)
+                    string s = String.Empty;
+                    while ((s = sr.ReadLine()) != null)
                     {
-                        List<string> fragments = GetFragments(s);
+                        // Lines starting with '#' and blank lines are skipped. Every other line needs
+                        // three integers, or parsing throws.
+                        if (!s.StartsWith("#") && s.Length > 0)
+                        {
+                            List<string> fragments = GetFragments(s);
 
-                        ModelEntry me;
-                        me.temperature = int.Parse(fragments[0]);
-                        me.logG = int.Parse(fragments[1]);
-                        me.metallicity = int.Parse(fragments[2]);
+                            ModelEntry me;
+                            me.temperature = int.Parse(fragments[0]);
+                            me.logG = int.Parse(fragments[1]);
+                            me.metallicity = int.Parse(fragments[2]);
 
-                        entries.Add(me);
+                            entries.Add(me);
+                        }
                     }
                 }
 
@@ -126,32 +129,39 @@ namespace TransitAnalysis
 
             if (fi.Exists)
             {
-                StreamReader sr = new StreamReader(filePath);
-                string s = String.Empty;
-                int lineNumber = 0;
-
-                while ((s = sr.ReadLine()) != null)
+                using (StreamReader sr = new StreamReader(filePath))
                 {
-                    if (!s.StartsWith("#") && s.Length > 0)
+                    string s = String.Empty;
+                    int lineNumber = 0;
+
+                    while ((s = sr.ReadLine()) != null)
                     {
-                        List<string> fragments = GetFragments(s);
-
-                        // Lines without exactly 11 values are skipped and take no row index.
-                        if (fragments.Count == 11)
+                        if (!s.StartsWith("#") && s.Length > 0)
                         {
-                            double[] column = new double[11];
-                            int i = 0;
+                            List<string> fragments = GetFragments(s);
 
-                            foreach (string fragment in fragments)
+                            // Lines without exactly 11 values keep their row index with no
+                            // coefficients, so later rows stay with their entries.
+                            if (fragments.Count == 11)
                             {
-                                column[i] = Double.Parse(fragment);
-                                i++;
+                                double[] column = new double[11];
+                                int i = 0;
+
+                                foreach (string fragment in fragments)
+                                {
+                                    column[i] = Double.Parse(fragment, CultureInfo.InvariantCulture);
+                                    i++;
+                                }
+
+                                coefficients.Add(column);
+                            }
+                            else
+                            {
+                                coefficients.Add(null);
                             }
 
-                            coefficients.Add(column);
+                            lineNumber++;
                         }
-
-                        lineNumber++;
                     }
                 }
 
@@ -174,7 +184,8 @@ namespace TransitAnalysis
             {
                 if ((me.temperature == temperature) && (me.logG == logG) && (me.metallicity == metallicity))
                 {
-                    // With the coefficients file missing there is no row to give.
+                    // With the coefficients file missing, or its row skipped, there is no row to
+                    // give.
                     return i < coefficients.Count ? coefficients[i] : null;
                 }
                 i++;
@@ -206,8 +217,8 @@ namespace TransitAnalysis
         }
 
         /// <summary>
-        /// Returns metallicity times ten on the grid from -25 to 5. Negative values truncate toward
-        /// zero: -0.87 gives -8, then -5. Positive values map to 0, 2 or 5.
+        /// Returns metallicity times ten on the grid from -25 to 5. Negative values round down to
+        /// the grid point below: -0.87 gives -9, then -10. Positive values map to 0, 2 or 5.
         /// </summary>
         private int GetNearestMetallicity(double metallicity)
         {
@@ -221,9 +232,9 @@ namespace TransitAnalysis
             }
             else if (metallicity < 0)
             {
-                int m = (int)(metallicity * 10);
+                int m = (int)Math.Floor(metallicity * 10);
 
-                int r = m % 5;
+                int r = (m % 5 + 5) % 5;
                 return m - r;
             }
             else if (metallicity < 0.2)

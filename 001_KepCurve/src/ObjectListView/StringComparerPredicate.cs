@@ -29,16 +29,16 @@ namespace KepCurve.ObjectListView
 
             // Do we need to support wildcard (% or *) matches?
             if (this.compareTo != null && this.compareTo.IndexOfAny(new char[] { '%', '*' }) > -1) {
-                // Each * or % becomes .* and other characters go in unescaped, so regex symbols
-                // keep their regex meaning. Only the start is anchored: "a%c" becomes "^a.*c",
-                // which also matches "abcd".
+                // Each * or % becomes .* and other characters are escaped, so they match only
+                // themselves. Only the start is anchored: "a%c" becomes "^a.*c", which also
+                // matches "abcd".
                 StringBuilder pattern = new StringBuilder();
                 pattern.Append("^");
                 foreach (char c in this.compareTo) {
                     if (c == '*' || c == '%')
                         pattern.Append(".*");
                     else
-                        pattern.Append(c);
+                        pattern.Append(Regex.Escape(c.ToString()));
                 }
                 // Case is ignored only for wildcard matches. Plain comparisons use
                 // string.CompareTo.
