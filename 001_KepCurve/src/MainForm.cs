@@ -566,7 +566,7 @@ namespace KepCurve
                 point.Points.Add(new XYPoint(model.JKIndex, -model.Mj));
                 point.UpdateValues(true);
                 hrChart.AddSeries(point);
-                classLabel.Text = String.Format("Between {0} and {1}", model.MinClass, model.MaxClass);
+                classLabel.Text = model.MinClass == null ? "Off the main-sequence table" : String.Format("Between {0} and {1}", model.MinClass, model.MaxClass);
             }
             catch (Exception ex)
             {
