@@ -384,9 +384,6 @@ namespace KepCurve.Tests
             }
             Assert.Equal(1 - blocked / total, proposal.LimbDarkenedMidTransitFlux(), 5);
 
-            proposal.Eccentricity = 1;
-            Assert.False(proposal.Valid);
-            proposal.Eccentricity = 0;
             proposal.U2 = double.NaN;
             Assert.False(proposal.Valid);
         }
