@@ -1,6 +1,6 @@
 # Kepler-band limb-darkening coefficients, one row per models.list line: linear u; quadratic a b;
 # square-root c d; logarithmic e f; four-parameter c1 c2 c3 c4. Built from the log g 4.5, [M/H] 0
-# table in StellarModel.2.cs and repeated over the dwarf grid; NaN where that table has no value.
+# table in LimbDarkening.cs and repeated over the dwarf grid; NaN where that table has no value.
 0.6888 0.5079 0.2239 NaN NaN NaN NaN 0.5478 0.1602 0.2201 -0.0944
 0.7215 0.6408 0.0999 NaN NaN NaN NaN 0.6928 -0.6109 1.2029 -0.4366
 0.7163 0.6483 0.0842 NaN NaN NaN NaN 0.7393 -0.8838 1.5980 -0.6136
