@@ -27,7 +27,7 @@ namespace KepCurve
         public const double PlanckConstant = 6.626068E-34; // m2 kg s^-1
         public const double SpeedOfLight = 2.99792458E8; // m/s
         public const double BlueWavelength = 4200; // Angstroms
-        public const double VioletWavelength = 5400; // Angstroms
+        public const double VisualWavelength = 5400; // Angstroms
         public const double AbsoluteMagnitudeSol = 4.83;
 
         /* J-K < 1.120 is a degenerate relationship, so, at the moment, treat as a single.

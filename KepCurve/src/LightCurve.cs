@@ -1134,8 +1134,8 @@ namespace KepCurve
         /// </summary>
         public static List<double> InterpolateX(IList<XYPoint> interpolated, IList<XYPoint> original)
         {
-            double shortToInterpolate = 0.00068112;
-            double longToInterpolate = 0.020433611;
+            double shortToInterpolate = Constants.ShortCadenceDelta;
+            double longToInterpolate = Constants.LongCadenceDelta;
             List<double> xInterpolated = new List<double>();
 
             if (original.Count > 1)

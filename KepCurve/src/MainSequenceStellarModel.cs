@@ -257,7 +257,7 @@ new BVentry("Y0V",350,2.540,double.NaN,double.NaN,double.NaN,double.NaN,double.N
             // For example, LogG 4.437 and mass 1 give logR 0, so the radius is 1. LogG 4.237 with
             // mass 1 gives logR 0.1, so the radius is about 1.259. The mass comes from the
             // interpolated model, so CalculateModel must have run first.
-            double logRsun = (this.LogG - Math.Log10(model.Msun) - 4.437) / -2;
+            double logRsun = (this.LogG - Math.Log10(model.Msun) - Constants.LogGSol) / -2;
 
             return Math.Pow(10, logRsun);
         }

@@ -181,7 +181,7 @@ namespace KepCurve
                     if (!Double.IsNaN(stellarRadius))
                     {
                         // Convert semi-major axis from AU to a/R*; 1 AU = 149597871 km; 1 R = 696342 km
-                        double AU = (semiMajorAxis * 149597871.0) / ((stellarRadius * 696342.0));
+                        double AU = (semiMajorAxis * Constants.AstronomicalUnit) / ((stellarRadius * Constants.RadiusSol));
                         double rsource = 1.0 / AU;
                         proposal.RSource = rsource;
                         NotifyPropertyChanged("RSource");
@@ -369,7 +369,7 @@ namespace KepCurve
                 // First find a/R* from rsource
                 double AU = 1.0 / RSource;
                 // Now convert into AU
-                double radii = (AU * stellarRadius * 696342.0) / 149597871.0;
+                double radii = (AU * stellarRadius * Constants.RadiusSol) / Constants.AstronomicalUnit;
                 return radii;
             }
         }
@@ -578,7 +578,7 @@ namespace KepCurve
             {
                 // Converts Rp/R* to Jupiter radii, taking R as 696342 km and RJ as 71492 km. For
                 // example, 1 R and 0.1 give about 0.974 RJ.
-                return (stellarRadius * RpRStar * 696342.0 / 71492.0);
+                return (stellarRadius * RpRStar * Constants.RadiusSol / Constants.RadiusJupiter);
             }
         }
 
@@ -751,10 +751,10 @@ namespace KepCurve
         {
             double ar1 = (aRStar / ARStar);
             // Convert base period from days to years
-            double period = (Period / 365.256363004);
+            double period = (Period / Constants.SiderealYear);
             double p2 = Math.Sqrt((ar1 * ar1 * ar1) * (period * period));
             // Return period in days
-            return p2 * 365.256363004;
+            return p2 * Constants.SiderealYear;
         }
 
         /// <summary>
@@ -765,8 +765,8 @@ namespace KepCurve
         {
             double ar1 = (ARStar / aRStar);
             // Convert base period from days to years
-            double period = (Period / 365.256363004);
-            double basePer = (basePeriod / 365.256363004);
+            double period = (Period / Constants.SiderealYear);
+            double basePer = (basePeriod / Constants.SiderealYear);
             // eg 0.25 * (0.2668 / 0.9167) ^ (3/2) = 0.37094630514326453
             double ar2 = aRStar * (Math.Pow((period * period) / (basePer * basePer), 1.0 / 3.0));
 

@@ -1232,7 +1232,7 @@ namespace KepCurve
         public double GetSemiMajorAxis(StellarProposal star)
         {
             double semiAxis = 1.0 / this.RSource;
-            double semic = semiAxis * star.Radius * 696342.0 / 1.49597871e8;
+            double semic = semiAxis * star.Radius * Constants.RadiusSol / Constants.AstronomicalUnit;
             return semic;
         }
 

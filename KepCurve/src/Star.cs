@@ -70,7 +70,7 @@ namespace KepCurve
 		/// which Load then checks through FileVersion.
 		/// </summary>
 		[XmlAttribute("version")]
-		public String Version { get { return "1.6"; } set { if (fileVersion != value) { fileVersion = value; NotifyPropertyChanged("Version"); } } }
+		public String Version { get { return Constants.FileVersion; } set { if (fileVersion != value) { fileVersion = value; NotifyPropertyChanged("Version"); } } }
 		[XmlIgnore]
 		public String FileVersion { get { return fileVersion; } }
 		[XmlElement("StellarProposal")]

@@ -178,43 +178,43 @@ namespace KepCurve
 		
 			protected double gIntrinsic(double gObserved, double Av)
 			{
-				double gAv = Av * 1.196;
+				double gAv = Av * Constants.AvToAg;
 				return gObserved - gAv;
 			}
 			
 			protected double rIntrinsic(double rObserved, double Av)
 			{
-				double rAv = Av * .874;
+				double rAv = Av * Constants.AvToAr;
 				return rObserved - rAv;
 			}
 			
 			protected double iIntrinsic(double iObserved, double Av)
 			{
-				double iAv = Av * .672;
+				double iAv = Av * Constants.AvToAi;
 				return iObserved - iAv;
 			}
 			
 			protected double zIntrinsic(double zObserved, double Av)
 			{
-				double zAv = Av * .488;
+				double zAv = Av * Constants.AvToAz;
 				return zObserved - zAv;
 			}
 			
 			protected double jIntrinsic(double jObserved, double Av)
 			{
-				double jAv = Av * .282;
+				double jAv = Av * Constants.AvToAj;
 				return jObserved - jAv;
 			}
 			
 			protected double hIntrinsic(double hObserved, double Av)
 			{
-				double hAv = Av * .18;
+				double hAv = Av * Constants.AvToAh;
 				return hObserved - hAv;
 			}
 			
 			protected double kIntrinsic(double kObserved, double Av)
 			{
-				double kAv = Av * .117;
+				double kAv = Av * Constants.AvToAk;
 				return kObserved - kAv;
 			}
 		
@@ -224,7 +224,7 @@ namespace KepCurve
 			{
 				//Sun logg = 4.437;
 				double radius = EstimateRadius(mass);
-				return Math.Log10(mass) - 2.0 * Math.Log10(radius) + 4.437;
+				return Math.Log10(mass) - 2.0 * Math.Log10(radius) + Constants.LogGSol;
 			}
 			
 			/// <summary>
@@ -258,9 +258,9 @@ namespace KepCurve
 		
 			private static double BlackbodyRadiation(double lambda, double t)
 			{
-				const double h = 6.626068e-34;             /* Planck constant        (J s)   */
-				const double k = 1.3806503e-23;            /* Boltzmann constant     (J/K)   */
-				const double c = 2.99792458e+08;           /* velocity of light in a vacuum (m/s)    */
+				const double h = Constants.PlanckConstant;
+				const double k = Constants.BoltzmannConstant;
+				const double c = Constants.SpeedOfLight;
 			
 				double c1 =  h * c / (k * t * lambda);
 				double c2 =  8 * Math.PI * h * c / Math.Pow(lambda, 5);
@@ -270,7 +270,7 @@ namespace KepCurve
 			
 			public static double BlackbodyBVIndex(double temperature)
 			{
-				const double vWavelength = 5400.0;
+				const double vWavelength = Constants.VisualWavelength;
 				const double bWavelength = 4420.0;
 				
 				double vIntensity = Intensity(vWavelength, temperature);
@@ -309,7 +309,7 @@ namespace KepCurve
 			
 			private static double AbsoluteMagnitudeFromLuminosity(double luminosity)
 			{
-				return 4.83 - 2.5*Math.Log10(luminosity);
+				return Constants.AbsoluteMagnitudeSol - 2.5*Math.Log10(luminosity);
 			}
 		
 		public virtual double GetBVindexFromClass(string clss)

@@ -489,7 +489,7 @@ namespace KepCurve
         public double GetMass()
         {
             // Non-positive Radius gives NaN or infinity through Log10.
-            double mass = Math.Pow(10, LogG + 2 * Math.Log10(Radius) - 4.437);
+            double mass = Math.Pow(10, LogG + 2 * Math.Log10(Radius) - Constants.LogGSol);
             return mass;
 
         }
@@ -514,7 +514,7 @@ namespace KepCurve
         /// </summary>
         public double GetSemimajorAxisFromPeriod(double period)
         {
-            double years = period / 365.256363004;
+            double years = period / Constants.SiderealYear;
             double flr = Math.Pow(years * years * Mass, 1.0 / 3.0);
             return flr;
 
@@ -523,7 +523,7 @@ namespace KepCurve
         public double GetRSourceFromPeriod(double period)
         {
             double a = GetSemimajorAxisFromPeriod(period);
-            double ar = (a * 1.49597871E8) / (Radius * 696342.0);
+            double ar = (a * Constants.AstronomicalUnit) / (Radius * Constants.RadiusSol);
             double ret = 1 / ar;
             return ret;
 
