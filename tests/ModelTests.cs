@@ -411,7 +411,7 @@ namespace KepCurve.Tests
         public void NormalisedSeriesShowsItsScaledValues()
         {
             XYSeries series = new XYSeries(new List<XYPoint> { new XYPoint(0, 10), new XYPoint(1, 30), new XYPoint(2, 20) });
-            series.NomaliseY();
+            series.NormaliseY();
             Assert.Equal(new double[] { 0, 1, 0.5 }, series.YValues);
             Assert.Equal(1, series.MaxY);
         }

@@ -86,7 +86,7 @@ namespace KepCurve
 
         public XYSeries(IList<XYPoint> points)
         {
-            // The caller's list is kept, not copied, so NomaliseY changes the caller's points too.
+            // The caller's list is kept, not copied, so NormaliseY changes the caller's points too.
             this.Points = points;
             UpdateValues(true);
         }
@@ -402,7 +402,7 @@ namespace KepCurve
         /// <summary>
         /// scale all the Y values to between 0 and 1
         /// </summary>
-        public void NomaliseY()
+        public void NormaliseY()
         {
             // Scales every Y in place to the 0..1 range of the current data. For example, with Y
             // from 10 to 30, a point at 20 becomes (20 - 10) / 20 = 0.5. If all Y values are

@@ -142,7 +142,7 @@ namespace KepCurve
 		private void Setup()
 		{
 		}
-		private void apertureImage_Load(object sender, System.EventArgs e)
+		private void ccdArrayImage_Load(object sender, System.EventArgs e)
 		{
 			Setup();
 		}
@@ -159,13 +159,13 @@ namespace KepCurve
 		{
 			this.SuspendLayout();
 			// 
-			// apertureImage
+			// ccdArrayImage
 			// 
 			this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
 			this.AutoScaleMode = AutoScaleMode.Font;
-			this.Name = "apertureImage";
+			this.Name = "ccdArrayImage";
 			this.Size = new System.Drawing.Size(175, 125);
-			this.Load += new System.EventHandler(apertureImage_Load);
+			this.Load += new System.EventHandler(ccdArrayImage_Load);
 			this.ResumeLayout(false);
 		}
 		#endregion

@@ -23,7 +23,7 @@ namespace KepCurve
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.Name = "skyGroupImage";
             this.Size = new System.Drawing.Size(100, 100);
-            this.Load += new System.EventHandler(this.apertureImage_Load);
+            this.Load += new System.EventHandler(this.skyGroupImage_Load);
             this.ResumeLayout(false);
         }
     }

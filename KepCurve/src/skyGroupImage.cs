@@ -247,7 +247,7 @@ namespace KepCurve
         {
         }
 
-        private void apertureImage_Load(object sender, EventArgs e)
+        private void skyGroupImage_Load(object sender, EventArgs e)
         {
             Setup();
         }

@@ -207,16 +207,16 @@ namespace KepCurve
             // First tick is at least half a minor unit above min, e.g. min 0.03, minor 0.01 gives
             // 0.04.
             double x = (Math.Round((this.min + minor) / minor)) * minor;
-            int surpress = 0;
+            int suppress = 0;
             this.DrawMainLine(gfx, this.axisColour, 1);
             while (x < this.max)
             {
                 if (this.IsMajorTick(x))
                 {
-                    if (surpress > 0)
+                    if (suppress > 0)
                     {
                         this.DrawMajorTick(gfx, (int)this.Position(x), this.axisColour, 1, "");
-                        surpress--;
+                        suppress--;
                     }
                     else
                     {
@@ -225,7 +225,7 @@ namespace KepCurve
                         // many following major ticks stay unlabelled. A 45 px label with 3 px
                         // minor ticks gives 15, so one label is skipped.
                         int s = System.Convert.ToInt32(Math.Min(w / this.MinorWidth(x, minor), int.MaxValue));
-                        surpress = s / 10;
+                        suppress = s / 10;
                     }
                 }
                 else

@@ -13,7 +13,7 @@ namespace TransitAnalysis
     {
         #region Declaration Section
 
-        private const int defaultPresicion = 10;
+        private const int defaultPrecision = 10;
 
         #endregion
 
@@ -56,13 +56,13 @@ namespace TransitAnalysis
 
             // Circular orbits skip the Kepler solver, since E equals M there.
             double phaseOfConjunction = PhaseOfConjunction(eccentricity, omega);
-            double MAtConjuction = 2 * Math.PI * phaseOfConjunction;
+            double MAtConjunction = 2 * Math.PI * phaseOfConjunction;
 
             double EAtConjunction;
             if (eccentricity > 0)
-                EAtConjunction = EccentricAnomaly(eccentricity, MAtConjuction);
+                EAtConjunction = EccentricAnomaly(eccentricity, MAtConjunction);
             else
-                EAtConjunction = MAtConjuction;
+                EAtConjunction = MAtConjunction;
 
             // r/a is 1 - e cos E. The ratio is the squared sine of the inclination at which the
             // projected separation at conjunction is 1 + p stellar radii.
@@ -123,7 +123,7 @@ namespace TransitAnalysis
         //Assumes users interested in ten decimal accuracy
         public static double EccentricAnomaly(double eccentricity, double meanAnomaly)
         {
-            return (EccentricAnomaly(eccentricity, meanAnomaly, defaultPresicion));
+            return (EccentricAnomaly(eccentricity, meanAnomaly, defaultPrecision));
         }
 
         /// <summary>
@@ -153,7 +153,7 @@ namespace TransitAnalysis
 
         public static double TrueAnomaly(double eccentricity, double eccentricAnomaly)
         {
-            return (TrueAnomaly(eccentricity, eccentricAnomaly, defaultPresicion));
+            return (TrueAnomaly(eccentricity, eccentricAnomaly, defaultPrecision));
         }
 
         /// <summary>
