@@ -181,9 +181,8 @@ namespace KepCurve
                     if (!Double.IsNaN(stellarRadius))
                     {
                         // Convert semi-major axis from AU to a/R*; 1 AU = 149597871 km; 1 R = 696342 km
-                        double AU = (semiMajorAxis * Constants.AstronomicalUnit) / ((stellarRadius * Constants.RadiusSol));
-                        double rsource = 1.0 / AU;
-                        proposal.RSource = rsource;
+                        double aRStar = (semiMajorAxis * Constants.AstronomicalUnit) / ((stellarRadius * Constants.RadiusSol));
+                        proposal.RSource = 1.0 / aRStar;
                         NotifyPropertyChanged("RSource");
                     }
                 }
@@ -367,10 +366,9 @@ namespace KepCurve
             get
             {
                 // First find a/R* from rsource
-                double AU = 1.0 / RSource;
+                double aRStar = 1.0 / RSource;
                 // Now convert into AU
-                double radii = (AU * stellarRadius * Constants.RadiusSol) / Constants.AstronomicalUnit;
-                return radii;
+                return (aRStar * stellarRadius * Constants.RadiusSol) / Constants.AstronomicalUnit;
             }
         }
 
@@ -520,7 +518,7 @@ namespace KepCurve
             {
                 // Compared by reference, so assigning an equal but distinct proposal still
                 // notifies. The properties that read through proposal are not notified here.
-                if ((object)proposal != (object)value)
+                if (proposal != value)
                 {
                     proposal = value;
                     NotifyPropertyChanged("Proposal");
@@ -758,19 +756,15 @@ namespace KepCurve
         }
 
         /// <summary>
-        /// Scales aRStar by (P/basePeriod)^(2/3), with both periods in sidereal years. The first
-        /// ratio is computed but not used in the result.
+        /// Scales aRStar by (P/basePeriod)^(2/3), with both periods in sidereal years.
         /// </summary>
         public double GetARStarFromPeriod(double aRStar, double basePeriod)
         {
-            double ar1 = (ARStar / aRStar);
             // Convert base period from days to years
             double period = (Period / Constants.SiderealYear);
             double basePer = (basePeriod / Constants.SiderealYear);
             // eg 0.25 * (0.2668 / 0.9167) ^ (3/2) = 0.37094630514326453
-            double ar2 = aRStar * (Math.Pow((period * period) / (basePer * basePer), 1.0 / 3.0));
-
-            return ar2; 
+            return aRStar * (Math.Pow((period * period) / (basePer * basePer), 1.0 / 3.0));
         }
     }
 

@@ -240,8 +240,7 @@ namespace KepCurve
         {
             get
             {
-                double radialDistanceOfTransit = z2dt_circular(1.0 + P);
-                return 2.0 * radialDistanceOfTransit;
+                return 2.0 * z2dt_circular(1.0 + P);
             }
         }
 
@@ -252,10 +251,10 @@ namespace KepCurve
             {
                 // The circular half-duration is tripled for any eccentric orbit to give a wider
                 // margin.
-                double radialDistanceOfContact = z2dt_circular(1.0 + P);
+                double halfDuration = z2dt_circular(1.0 + P);
                 if (this.eccentricity > 0.0)
-                    radialDistanceOfContact *= 3.0;
-                return this.TransitMidPoint - radialDistanceOfContact;
+                    halfDuration *= 3.0;
+                return this.TransitMidPoint - halfDuration;
             }
         }
 
@@ -264,10 +263,10 @@ namespace KepCurve
         {
             get
             {
-                double radialDistanceOfContact = z2dt_circular(1.0 + P);
+                double halfDuration = z2dt_circular(1.0 + P);
                 if (this.eccentricity > 0.0)
-                    radialDistanceOfContact *= 3.0;
-                return this.TransitMidPoint + radialDistanceOfContact;
+                    halfDuration *= 3.0;
+                return this.TransitMidPoint + halfDuration;
             }
         }
 
@@ -719,11 +718,10 @@ namespace KepCurve
             double a_orbit = 1.0 / rSource;
             // Sky-projected centre separation in stellar radii, with a/R* = 1/rSource. At t =
             // transitMidPoint this is a·cos(i), which is 0 for inclination 90.
-            double z = a_orbit * Math.Sqrt(
+            return a_orbit * Math.Sqrt(
                 Math.Pow(Math.Sin(n * (t - transitMidPoint)), 2) +
                 Math.Pow(Math.Cos(DegreesToRadians(inclination)) * Math.Cos(n * (t - transitMidPoint)), 2)
             );
-            return z;
         }
 
         private double z2dt(double z)
@@ -761,8 +759,7 @@ namespace KepCurve
             // which the separation is z. Example: rSource 0.1, inclination 90, period 3.0, z = 1.1
             // gives (z·rSource)² = 0.0121, acos(sqrt(0.9879)) ≈ 0.110 rad, so dt ≈ 0.477 · 0.110 ≈
             // 0.053 days.
-            double dt = (period / (2.0 * Math.PI)) * Math.Acos(Math.Sqrt(dt0sq / dtsq));
-            return dt;
+            return (period / (2.0 * Math.PI)) * Math.Acos(Math.Sqrt(dt0sq / dtsq));
         }
 
         private double uniformTransitCurve(double z, double p)
@@ -1000,9 +997,7 @@ namespace KepCurve
             double[] y = new double[n];
             for (int i = 0; i < n; i++)
             {
-                {
-                    y[i] = limbDarkenedTransitCurve(z0[i], p0);
-                }
+                y[i] = limbDarkenedTransitCurve(z0[i], p0);
             }
             return y;
         }
@@ -1231,9 +1226,8 @@ namespace KepCurve
         /// </summary>
         public double GetSemiMajorAxis(StellarProposal star)
         {
-            double semiAxis = 1.0 / this.RSource;
-            double semic = semiAxis * star.Radius * Constants.RadiusSol / Constants.AstronomicalUnit;
-            return semic;
+            double aRStar = 1.0 / this.RSource;
+            return aRStar * star.Radius * Constants.RadiusSol / Constants.AstronomicalUnit;
         }
 
         public double TimeOfPericentre()
@@ -1251,8 +1245,7 @@ namespace KepCurve
                 double meanAngularVelocity = 2.0 * Math.PI / period;
 
                 // compute time of pericentre passing, using zero true anomaly
-                double timeOfPericentre = transitMidPoint - (eccentricAnomalyZeroTrueAnomaly - eccentricity * Math.Sin(eccentricAnomalyZeroTrueAnomaly)) / meanAngularVelocity;
-                return timeOfPericentre;
+                return transitMidPoint - (eccentricAnomalyZeroTrueAnomaly - eccentricity * Math.Sin(eccentricAnomalyZeroTrueAnomaly)) / meanAngularVelocity;
             }
             else
                 return this.transitMidPoint + this.period / 4.0;

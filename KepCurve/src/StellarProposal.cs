@@ -478,9 +478,7 @@ namespace KepCurve
         #region Public methods
         public double GetMass2()
         {
-            double mass = 0.4472 * Math.Log(Radius) + 1;
-            return mass;
-
+            return 0.4472 * Math.Log(Radius) + 1;
         }
         /// <summary>
         /// Mass in solar units from g proportional to M/R^2: log M = log g + 2 log R - 4.437, where
@@ -489,24 +487,18 @@ namespace KepCurve
         public double GetMass()
         {
             // Non-positive Radius gives NaN or infinity through Log10.
-            double mass = Math.Pow(10, LogG + 2 * Math.Log10(Radius) - Constants.LogGSol);
-            return mass;
-
+            return Math.Pow(10, LogG + 2 * Math.Log10(Radius) - Constants.LogGSol);
         }
         public double GetKeplerMass()
         {
-            double keplerMass = 0.4472 * Math.Log(KeplerRadius) + 1;
-            return keplerMass;
-
+            return 0.4472 * Math.Log(KeplerRadius) + 1;
         }
         /// <summary>
         /// Mass from the power law M = R^1.25 in solar units; R 2 gives about 2.38.
         /// </summary>
         public double GetCoxMass()
         {
-            double mass = Math.Pow(Radius, 1.25);
-            return mass;
-
+            return Math.Pow(Radius, 1.25);
         }
         /// <summary>
         /// Kepler's third law in solar units: a in AU = (P_years^2 * M)^(1/3). Example: P 365.256
@@ -515,18 +507,14 @@ namespace KepCurve
         public double GetSemimajorAxisFromPeriod(double period)
         {
             double years = period / Constants.SiderealYear;
-            double flr = Math.Pow(years * years * Mass, 1.0 / 3.0);
-            return flr;
-
+            return Math.Pow(years * years * Mass, 1.0 / 3.0);
         }
 
         public double GetRSourceFromPeriod(double period)
         {
             double a = GetSemimajorAxisFromPeriod(period);
-            double ar = (a * Constants.AstronomicalUnit) / (Radius * Constants.RadiusSol);
-            double ret = 1 / ar;
-            return ret;
-
+            double aRStar = (a * Constants.AstronomicalUnit) / (Radius * Constants.RadiusSol);
+            return 1 / aRStar;
         }
         /// <summary>
         /// Transit duration in hours, about 13 h * R * sqrt(a/M) for a central transit; a 1 AU, R
@@ -535,9 +523,7 @@ namespace KepCurve
         public double GetDurationFromPeriod(double period)
         {
             double a = GetSemimajorAxisFromPeriod(period);
-            double d = 13.0 * Radius * Math.Pow(a / Mass, 0.5);
-            return d;
-
+            return 13.0 * Radius * Math.Pow(a / Mass, 0.5);
         }
         /// <summary>
         /// Inverse of GetDurationFromPeriod for fixed Mass and Radius: duration in days is turned
@@ -545,11 +531,9 @@ namespace KepCurve
         /// </summary>
         public double GetPeriodFromDuration(double duration)
         {
-            double h = duration * 24;
-            double meh = Mass * Math.Pow(h / (13.0 * Radius), 2);
-            double n = Math.Pow(meh * meh * meh / Mass, 0.5) * 365.0;
-            return n;
-
+            double hours = duration * 24;
+            double a = Mass * Math.Pow(hours / (13.0 * Radius), 2);
+            return Math.Pow(a * a * a / Mass, 0.5) * 365.0;
         }
 
         /// <summary>
