@@ -158,13 +158,13 @@ namespace KepCurve
                 String substringToCheck = FileName.Substring(Path.GetFileNameWithoutExtension(FileName).IndexOf("Q") + 1);
                 while (substringToCheck.Length > 0)
                 {
-                    int hyphenPosition = substringToCheck.IndexOf("Q");
-                    if (hyphenPosition > 0)
+                    int qPosition = substringToCheck.IndexOf("Q");
+                    if (qPosition > 0)
                     {
-                        String substr = substringToCheck.Substring(0, hyphenPosition);
+                        String substr = substringToCheck.Substring(0, qPosition);
                         int i = int.Parse(substr);
                         quarters.Add(i);
-                        substringToCheck = substringToCheck.Substring(hyphenPosition + 1);
+                        substringToCheck = substringToCheck.Substring(qPosition + 1);
                     }
                     else
                     {
@@ -959,16 +959,15 @@ namespace KepCurve
             {
                 foreach (Point point in normalised)
                 {
-                    Point normedPoint = point;
                     // Folds time so the epoch lands at phase 0.5. Example: period 10 and epoch 100
                     // give t=100 → 0.5, t=105 → 0.0 and t=95 → 0.0. C# % keeps the sign of the
                     // dividend, so negative results are shifted up by 1 (t=90 gives -0.5, which
                     // becomes 0.5).
-                    normedPoint.Phase = (((normedPoint.Time - epoch) / period + 0.5) % 1);
+                    point.Phase = (((point.Time - epoch) / period + 0.5) % 1);
 
-                    if (normedPoint.Phase < 0)
+                    if (point.Phase < 0)
                     {
-                        normedPoint.Phase = 1 + normedPoint.Phase;
+                        point.Phase = 1 + point.Phase;
                     }
                 }
             }
@@ -977,11 +976,10 @@ namespace KepCurve
             {
                 foreach (Point point in normalisedRaw)
                 {
-                    Point normedPoint = point; 
-                    normedPoint.Phase = (((normedPoint.Time - epoch) / period + 0.5) % 1);
-                    if (normedPoint.Phase < 0)
+                    point.Phase = (((point.Time - epoch) / period + 0.5) % 1);
+                    if (point.Phase < 0)
                     {
-                        normedPoint.Phase = 1 + normedPoint.Phase;
+                        point.Phase = 1 + point.Phase;
                     }
                 }
             }
@@ -990,11 +988,10 @@ namespace KepCurve
             {
                 foreach (Point point in detrended)
                 {
-                    Point normedPoint = point; 
-                    normedPoint.Phase = (((normedPoint.Time - epoch) / period + 0.5) % 1);
-                    if (normedPoint.Phase < 0)
+                    point.Phase = (((point.Time - epoch) / period + 0.5) % 1);
+                    if (point.Phase < 0)
                     {
-                        normedPoint.Phase = 1 + normedPoint.Phase;
+                        point.Phase = 1 + point.Phase;
                     }
                 }
             }
@@ -1003,11 +1000,10 @@ namespace KepCurve
             {
                 foreach (Point point in detrendedRaw)
                 {
-                    Point normedPoint = point; 
-                    normedPoint.Phase = (((normedPoint.Time - epoch) / period + 0.5) % 1);
-                    if (normedPoint.Phase < 0)
+                    point.Phase = (((point.Time - epoch) / period + 0.5) % 1);
+                    if (point.Phase < 0)
                     {
-                        normedPoint.Phase = 1 + normedPoint.Phase;
+                        point.Phase = 1 + point.Phase;
                     }
                 }
             }
@@ -1020,8 +1016,8 @@ namespace KepCurve
         /// </summary>
         public void Normalise(Star star)
         {
-            double meanoid = useMean ? Mean(GetFitsFlux(false)) : Median(GetFitsFlux(false));
-            double rawmeanoid = useMean ? Mean(GetFitsFlux(true)) : Median(GetFitsFlux(true));
+            double baseline = useMean ? Mean(GetFitsFlux(false)) : Median(GetFitsFlux(false));
+            double rawBaseline = useMean ? Mean(GetFitsFlux(true)) : Median(GetFitsFlux(true));
 
             normalised = new List<Point>();
             normalisedRaw = new List<Point>();
@@ -1029,24 +1025,21 @@ namespace KepCurve
            foreach (FitsPoint fitsPoint in fitsPoints)
            {
                Point point = new Point(fitsPoint, false);
-               Point rawDetrendedOne = new Point(fitsPoint, true);
+               Point rawPoint = new Point(fitsPoint, true);
 
-               double corrected = fitsPoint.CorrectedFlux;
-               double raw = fitsPoint.RawFlux;
-
-               point.Flux = fitsPoint.CorrectedFlux / meanoid;
+               point.Flux = fitsPoint.CorrectedFlux / baseline;
                point.PixelCentreX = fitsPoint.PixelCentreX;
                point.PixelCentreY = fitsPoint.PixelCentreY;
 
 
-               rawDetrendedOne.Flux = fitsPoint.RawFlux / rawmeanoid;
-               rawDetrendedOne.PixelCentreX = point.PixelCentreX;
-               rawDetrendedOne.PixelCentreY = point.PixelCentreY;
+               rawPoint.Flux = fitsPoint.RawFlux / rawBaseline;
+               rawPoint.PixelCentreX = point.PixelCentreX;
+               rawPoint.PixelCentreY = point.PixelCentreY;
 
                if (!star.InExclusion(fitsPoint.Time))
                {
                    normalised.Add(point);
-                   normalisedRaw.Add(rawDetrendedOne);
+                   normalisedRaw.Add(rawPoint);
                }
            }
            if (upperLimit != 0 || lowerLimit != 0)
@@ -1057,16 +1050,14 @@ namespace KepCurve
 
         public void NormaliseDetrendedRaw(Star star)
         {
-            double meanoid = useMean ? Mean(GetFlux(detrendedRaw)) : Median(GetFlux(detrendedRaw));
+            double baseline = useMean ? Mean(GetFlux(detrendedRaw)) : Median(GetFlux(detrendedRaw));
             List<Point> toReNormalise = new List<Point>();
 
             foreach (Point rawDetrendedPoint in detrendedRaw)
             {
                 Point revisedRawDetrendedPoint = new Point(rawDetrendedPoint);
 
-                double nono = rawDetrendedPoint.Flux;
-
-                revisedRawDetrendedPoint.Flux = rawDetrendedPoint.Flux /meanoid;
+                revisedRawDetrendedPoint.Flux = rawDetrendedPoint.Flux /baseline;
                 revisedRawDetrendedPoint.PixelCentreX = rawDetrendedPoint.PixelCentreX;
                 revisedRawDetrendedPoint.PixelCentreY = rawDetrendedPoint.PixelCentreY;
 
@@ -1096,13 +1087,11 @@ namespace KepCurve
             double lowerL  = lowerLimit * normalisedDeviation;
 
             List<Point> newNormalised = new List<Point>();
-            Point check;
-            foreach (Point bad in Normalised)
+            foreach (Point point in Normalised)
             {
-                check = bad;
-                if (upperL > 0 && check.Flux < 1 + upperL && check.Flux > 1 - lowerL)
+                if (upperL > 0 && point.Flux < 1 + upperL && point.Flux > 1 - lowerL)
                 {
-                    newNormalised.Add(new Point(check));
+                    newNormalised.Add(new Point(point));
                 }
             }
             normalised = newNormalised;
@@ -1112,12 +1101,11 @@ namespace KepCurve
             lowerL = lowerLimit * normalisedDeviation;
 
             newNormalised = new List<Point>();
-            foreach (Point bad in NormalisedRaw)
+            foreach (Point point in NormalisedRaw)
             {
-                check = bad;
-                if (upperL > 0 && check.Flux < 1 + upperL && check.Flux > 1 - lowerL)
+                if (upperL > 0 && point.Flux < 1 + upperL && point.Flux > 1 - lowerL)
                 {
-                    newNormalised.Add(new Point(check));
+                    newNormalised.Add(new Point(point));
                 }
             }
             normalisedRaw = newNormalised;
@@ -1134,8 +1122,7 @@ namespace KepCurve
         /// </summary>
         public static List<double> InterpolateX(IList<XYPoint> interpolated, IList<XYPoint> original)
         {
-            double shortToInterpolate = Constants.ShortCadenceDelta;
-            double longToInterpolate = Constants.LongCadenceDelta;
+            double step = Constants.LongCadenceDelta;
             List<double> xInterpolated = new List<double>();
 
             if (original.Count > 1)
@@ -1143,7 +1130,7 @@ namespace KepCurve
                 double w = original[1].X - original[0].X;
                 if (w < 0.02)
                 {
-                    longToInterpolate = shortToInterpolate;
+                    step = Constants.ShortCadenceDelta;
                 }
             }
 
@@ -1151,7 +1138,7 @@ namespace KepCurve
             {
                 double dx = original[i + 1].X - original[i].X;
                 // Gaps that round to 0 or 1 step get no inserted points.
-                int newPointCount = (int)Math.Round(dx / longToInterpolate);
+                int newPointCount = (int)Math.Round(dx / step);
                 interpolated.Add(new XYPoint(original[i].X, original[i].Y));
 
                 if (newPointCount > 1)
@@ -1160,7 +1147,7 @@ namespace KepCurve
 
                     for (int j = 1; j < newPointCount; j++)
                     {
-                        double newX = original[i].X + (j) * longToInterpolate;
+                        double newX = original[i].X + (j) * step;
                         double newY = original[i].Y + (j) * dy;
                         interpolated.Add(new XYPoint(newX, newY));
                         xInterpolated.Add(newX);
@@ -1237,26 +1224,25 @@ namespace KepCurve
             int halfPeriod = period / 2;
             for (int i = 0; i < points.Count; i++)
             {
-                int startPoint, endPoint;
+                int startPoint, windowLength;
                 if (i < halfPeriod)
                 {
                     startPoint = 0;
-                    endPoint = halfPeriod * 2;
+                    windowLength = halfPeriod * 2;
                 }
                 else if (i > points.Count - halfPeriod)
                 {
                     startPoint = points.Count - halfPeriod;
-                    endPoint = halfPeriod;
+                    windowLength = halfPeriod;
                 }
                 else
                 {
                     startPoint = i;
-                    endPoint = halfPeriod;
+                    windowLength = halfPeriod;
                 }
 
-                // The second GetRange argument is a count, not an end index. endPoint holds a
-                // window length, not a position.
-                List<double> deltaSubset = lineYDelta.GetRange(startPoint, endPoint);
+                // The second GetRange argument is a count, not an end index.
+                List<double> deltaSubset = lineYDelta.GetRange(startPoint, windowLength);
 
                 // GetRange returns a copy, so the in-place sort inside Median does not reorder
                 // lineYDelta or the points.
@@ -1266,13 +1252,13 @@ namespace KepCurve
                 //subsets
 
 
-                List<double> ySubset = GetY(points).GetRange(startPoint, endPoint);
+                List<double> ySubset = GetY(points).GetRange(startPoint, windowLength);
                 double subsetMedian = Median(ySubset);
                 double devOfSubset = StandardDeviation(ySubset);
 
                 // Only the window entries are rescaled to the window median. yValues[i] is tested
                 // against 1 straight after, so it always reflects the current window.
-                for (int j = startPoint; j < startPoint + endPoint; j++)
+                for (int j = startPoint; j < startPoint + windowLength; j++)
                 {
                     yValues[j] = points[j].Y / subsetMedian;
                 }
@@ -1310,18 +1296,18 @@ namespace KepCurve
             {
                 if (!sigmask[i])
                 {
-                    int jsMaskLength = i;
-                    int jsMaskWidth = 1;
-                    while (jsMaskLength + jsMaskWidth < maskedY.Count && sigmask[jsMaskLength + jsMaskWidth])
+                    int maskStart = i;
+                    int maskWidth = 1;
+                    while (maskStart + maskWidth < maskedY.Count && sigmask[maskStart + maskWidth])
                     {
-                        jsMaskWidth++;
+                        maskWidth++;
                     }
-                    double dy = (maskedY[jsMaskLength + jsMaskWidth - 1] - maskedY[jsMaskLength - 1]) / jsMaskWidth;
-                    for (int j = jsMaskLength; j < jsMaskLength + jsMaskWidth; j++)
+                    double dy = (maskedY[maskStart + maskWidth - 1] - maskedY[maskStart - 1]) / maskWidth;
+                    for (int j = maskStart; j < maskStart + maskWidth; j++)
                     {
                         maskedY[j] = maskedY[j - 1] + dy;
                     }
-                    i = jsMaskLength + jsMaskWidth;
+                    i = maskStart + maskWidth;
                 }
                 else
                 {
@@ -1554,19 +1540,15 @@ namespace KepCurve
                 reporter(startVal + (4*allocated / 5), progressReport);
             }
 
-            int i;
-            XYPoint maskedPoint;
-            for (i = 0; i < interpolated.Count; i++)
+            for (int i = 0; i < interpolated.Count; i++)
             {
-                maskedPoint = new XYPoint(interpolated[i].X, interpolated[i].Y - smoothedY[i] + medianY);
-                maskedY.Add(maskedPoint);
+                maskedY.Add(new XYPoint(interpolated[i].X, interpolated[i].Y - smoothedY[i] + medianY));
             }
 
             // Drops the inserted grid points so only measured times remain. The match is exact on
             // double values, so an original time equal to an inserted X would be dropped as well.
-            foreach (XYPoint maskedPointToCheck in maskedY)
+            foreach (XYPoint maskedPoint in maskedY)
             {
-                maskedPoint = maskedPointToCheck;
                 if (!interpolatedX.Contains(maskedPoint.X))
                 {
                     interpolatedMaskedY.Add(new XYPoint(maskedPoint.X, maskedPoint.Y));
@@ -1776,12 +1758,11 @@ namespace KepCurve
             {
                 if (fitsFile.Exists)
                 {
-                    global::nom.tam.fits.Fits fitsData = new global::nom.tam.fits.Fits(fitsFile);
-                    global::nom.tam.fits.BasicHDU[] binTable = fitsData.Read();
-                    foreach (global::nom.tam.fits.BasicHDU currentHDU in binTable)
+                    Fits fitsData = new Fits(fitsFile);
+                    BasicHDU[] hdus = fitsData.Read();
+                    foreach (BasicHDU currentHDU in hdus)
                     {
-                        global::nom.tam.fits.ImageHDU imHDU = currentHDU as global::nom.tam.fits.ImageHDU;
-                        global::nom.tam.fits.BinaryTableHDU bHDU = currentHDU as global::nom.tam.fits.BinaryTableHDU;
+                        ImageHDU imHDU = currentHDU as ImageHDU;
 
                         if (imHDU != null)
                         {
@@ -1819,12 +1800,11 @@ namespace KepCurve
             FileInfo fitsFile = FindTargetPixelsFile();
             if (fitsFile != null && fitsFile.Exists)
             {
-                global::nom.tam.fits.Fits fitsData = new global::nom.tam.fits.Fits(fitsFile);
-                global::nom.tam.fits.BasicHDU[] binTable = fitsData.Read();
-                foreach (global::nom.tam.fits.BasicHDU currentHDU in binTable)
+                Fits fitsData = new Fits(fitsFile);
+                BasicHDU[] hdus = fitsData.Read();
+                foreach (BasicHDU currentHDU in hdus)
                 {
-                    global::nom.tam.fits.ImageHDU imHDU = currentHDU as global::nom.tam.fits.ImageHDU;
-                    global::nom.tam.fits.BinaryTableHDU bHDU = currentHDU as global::nom.tam.fits.BinaryTableHDU;
+                    BinaryTableHDU bHDU = currentHDU as BinaryTableHDU;
 
                     if (bHDU != null)
                     {
@@ -1852,8 +1832,7 @@ namespace KepCurve
             {
                 int yPos = targetPixels[i].Pixels.Count - y - 1;
 
-                float flux = float.NaN;
-                flux = targetPixels[i].Pixels[yPos][x];
+                float flux = targetPixels[i].Pixels[yPos][x];
                 points.Add(new XYPoint(targetTimes[i], flux));
             }
             return points;
@@ -1885,11 +1864,11 @@ namespace KepCurve
         /// </summary>
         private void ReadApertureDetails(FileInfo fitsFile, Star star)
         {
-            global::nom.tam.fits.Fits fitsData = new global::nom.tam.fits.Fits(fitsFile);
-            global::nom.tam.fits.BasicHDU[] binTable = fitsData.Read();
-            foreach (global::nom.tam.fits.BasicHDU currentHDU in binTable)
+            Fits fitsData = new Fits(fitsFile);
+            BasicHDU[] hdus = fitsData.Read();
+            foreach (BasicHDU currentHDU in hdus)
             {
-                global::nom.tam.fits.ImageHDU imHDU = currentHDU as global::nom.tam.fits.ImageHDU;
+                ImageHDU imHDU = currentHDU as ImageHDU;
 
                 if (imHDU != null)
                 {
@@ -1944,11 +1923,11 @@ namespace KepCurve
 
         private void ReadSkygroup(FileInfo fitsFile, Star star)
         {
-            global::nom.tam.fits.Fits fitsData = new global::nom.tam.fits.Fits(fitsFile);
-            global::nom.tam.fits.BasicHDU[] binTable = fitsData.Read();
-            foreach (global::nom.tam.fits.BasicHDU currentHDU in binTable)
+            Fits fitsData = new Fits(fitsFile);
+            BasicHDU[] hdus = fitsData.Read();
+            foreach (BasicHDU currentHDU in hdus)
             {
-                global::nom.tam.fits.ImageHDU imHDU = currentHDU as global::nom.tam.fits.ImageHDU;
+                ImageHDU imHDU = currentHDU as ImageHDU;
 
                 if (imHDU != null)
                 {
@@ -1980,8 +1959,8 @@ namespace KepCurve
 
             StreamReader inputFile = new StreamReader(filePath);
             String line;
-            FileInfo raw = new FileInfo(Path.Combine(dir, String.Format("{0}_norm.csv", nameNoExt)));
-            FileInfo rawRel = new FileInfo(Path.Combine(dir, String.Format("{0}_rnorm.csv", nameNoExt)));
+            FileInfo normalisedFile = new FileInfo(Path.Combine(dir, String.Format("{0}_norm.csv", nameNoExt)));
+            FileInfo normalisedRawFile = new FileInfo(Path.Combine(dir, String.Format("{0}_rnorm.csv", nameNoExt)));
             FileInfo detrendedFile = new FileInfo(Path.Combine(dir, String.Format("{0}_detrended.csv", nameNoExt)));
             FileInfo detrendedRawFile = new FileInfo(Path.Combine(dir, String.Format("{0}_rdetrended.csv", nameNoExt)));
 
@@ -1993,9 +1972,9 @@ namespace KepCurve
             }
             inputFile.Close();
 
-            if (raw.Exists)
+            if (normalisedFile.Exists)
             {
-                inputFile = new StreamReader(raw.FullName);
+                inputFile = new StreamReader(normalisedFile.FullName);
                 Normalised = new List<Point>();
                 while ((line = inputFile.ReadLine()) != null)
                 {
@@ -2004,9 +1983,9 @@ namespace KepCurve
                 }
                 inputFile.Close();
             }
-            if (rawRel.Exists)
+            if (normalisedRawFile.Exists)
             {
-                inputFile = new StreamReader(rawRel.FullName);
+                inputFile = new StreamReader(normalisedRawFile.FullName);
                 NormalisedRaw = new List<Point>();
                 while ((line = inputFile.ReadLine()) != null)
                 {
