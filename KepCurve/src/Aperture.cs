@@ -393,23 +393,23 @@ namespace KepCurve
         /// </summary>
         public static List<Aperture<T>> GetApertureListFromArray(Array[] data)
         {
-            List<Aperture<T>> pixels = new List<Aperture<T>>();
+            List<Aperture<T>> apertures = new List<Aperture<T>>();
 
             foreach (object obj in data)
             {
-                Array[] objA = (Array[])obj;
-                var tt = new List<List<T>>();
-                Aperture<T> f = new Aperture<T>();
+                Array[] frame = (Array[])obj;
+                var rows = new List<List<T>>();
+                Aperture<T> aperture = new Aperture<T>();
 
                 int i = 0;
-                foreach (Array o in objA)
+                foreach (Array row in frame)
                 {
-                    tt.Add(new List<T>());
-                    foreach (object o2 in o)
+                    rows.Add(new List<T>());
+                    foreach (object value in row)
                     {
-                        if (o2 is T)
+                        if (value is T)
                         {
-                            tt[i].Add((T)o2);
+                            rows[i].Add((T)value);
                         }
                         else
                         {
@@ -417,7 +417,7 @@ namespace KepCurve
                             // GetType on it then throws a NullReferenceException instead of this
                             // message.
                             throw new Exception(string.Format("Type {0} expected; found {1}",
-                                typeof(T).ToString(), o2.GetType().ToString()));
+                                typeof(T).ToString(), value.GetType().ToString()));
                         }
                     }
 
@@ -426,12 +426,12 @@ namespace KepCurve
 
                 // Only the pixel grid is filled here; the position and transform fields keep their
                 // defaults, so the coordinate getters return NaN until Transform is set.
-                f.Pixels = tt;
+                aperture.Pixels = rows;
 
-                pixels.Add(f);
+                apertures.Add(aperture);
             }
 
-            return pixels;
+            return apertures;
         }
     }
 }

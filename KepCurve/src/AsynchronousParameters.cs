@@ -96,8 +96,7 @@ namespace KepCurve
                 }
             }
 
-            T tmp = default(T);
-            return tmp;
+            return default(T);
         }
 
         public T GetFileParameter(string name)
@@ -110,8 +109,7 @@ namespace KepCurve
                 }
             }
 
-            T tmp = default(T);
-            return tmp;
+            return default(T);
         }
     }
 }

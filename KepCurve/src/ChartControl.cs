@@ -345,28 +345,28 @@ namespace KepCurve
 
             // The transit is centred midway between the X rulers. For example, rulers at 10.0 and
             // 10.4 give a centre of 10.2 and a duration of 0.4.
-            Transit Tr = new Transit(x1val + (x2val - x1val) / 2);
+            Transit transit = new Transit(x1val + (x2val - x1val) / 2);
 
-            Tr.StellarRadius = star.StellarProposal.Radius;
-            Tr.StellarTemperature = star.StellarProposal.Temperature;
-            Tr.StellarMass = star.StellarProposal.Mass;
-            Tr.LinearLD = star.StellarProposal.U1;
-            Tr.SquareLD = star.StellarProposal.U2;
+            transit.StellarRadius = star.StellarProposal.Radius;
+            transit.StellarTemperature = star.StellarProposal.Temperature;
+            transit.StellarMass = star.StellarProposal.Mass;
+            transit.LinearLD = star.StellarProposal.U1;
+            transit.SquareLD = star.StellarProposal.U2;
             // The period comes from the duration, and RSource from that period, so Period must be
             // set before RSource.
-            Tr.Period = star.StellarProposal.GetPeriodFromDuration(x2val - x1val);
-            Tr.RSource = star.StellarProposal.GetRSourceFromPeriod(Tr.Period);
+            transit.Period = star.StellarProposal.GetPeriodFromDuration(x2val - x1val);
+            transit.RSource = star.StellarProposal.GetRSourceFromPeriod(transit.Period);
             // The radius ratio is the square root of the depth. For example, a depth of 0.01 gives
             // 0.1.
-            Tr.RpRStar = Math.Sqrt(y1val - y2val);
+            transit.RpRStar = Math.Sqrt(y1val - y2val);
 
             // The transit is added to the star before listeners are told, so handlers already see
             // it in star.Transits.
-            star.Transits.Add(Tr);
+            star.Transits.Add(transit);
 
             if (TransitAdded != null)
             {
-                TransitAdded(this, Tr);
+                TransitAdded(this, transit);
             }
         }
 
@@ -727,7 +727,7 @@ namespace KepCurve
         private void panSlowRightButton_Click(object sender, EventArgs e)
         {
             double xwidth = xyChart.MaxX - xyChart.MinX;
-            double xmax = xyChart.MinX + xwidth * 0.25;
+            double xmin = xyChart.MinX + xwidth * 0.25;
 
             double maxX = double.MinValue;
 
@@ -739,15 +739,15 @@ namespace KepCurve
                 }
             }
 
-            if (xmax + xwidth > maxX)
+            if (xmin + xwidth > maxX)
             {
                 xyChart.MaxX = maxX;
                 xyChart.MinX = maxX - xwidth;
             }
             else
             {
-                xyChart.MinX = xmax;
-                xyChart.MaxX = xmax + xwidth;
+                xyChart.MinX = xmin;
+                xyChart.MaxX = xmin + xwidth;
             }
 
             GetYRange(xyChart.MinX, xyChart.MaxX);
@@ -762,7 +762,7 @@ namespace KepCurve
         private void panFastRightButton_Click(object sender, EventArgs e)
         {
             double xwidth = xyChart.MaxX - xyChart.MinX;
-            double xmax = xyChart.MinX + xwidth * 0.9;
+            double xmin = xyChart.MinX + xwidth * 0.9;
 
             double maxX = double.MinValue;
             double minX = double.MaxValue;
@@ -781,15 +781,15 @@ namespace KepCurve
 
             }
 
-            if (xmax + xwidth > maxX)
+            if (xmin + xwidth > maxX)
             {
                 xyChart.MaxX = maxX;
                 xyChart.MinX = maxX - xwidth;
             }
             else
             {
-                xyChart.MinX = xmax;
-                xyChart.MaxX = xmax + xwidth;
+                xyChart.MinX = xmin;
+                xyChart.MaxX = xmin + xwidth;
             }
 
             GetYRange(xyChart.MinX, xyChart.MaxX);

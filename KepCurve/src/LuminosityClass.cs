@@ -98,30 +98,30 @@ namespace KepCurve
             {
                 length++;
             }
-            string s = value.Substring(0, length);
-            string sp = value.Substring(length);
-            YerkesClassification c = YerkesClassification.Unknown;
-            if (Enum.TryParse(s, out c))
+            string numerals = value.Substring(0, length);
+            string rest = value.Substring(length);
+            YerkesClassification mainClass = YerkesClassification.Unknown;
+            if (Enum.TryParse(numerals, out mainClass))
             {
                 // With nothing after the main class, the subclass is none rather than Unknown.
-                YerkesSubClassification subC = YerkesSubClassification.none;
-                residual = sp;
-                if (sp.Length > 0)
+                YerkesSubClassification sub = YerkesSubClassification.none;
+                residual = rest;
+                if (rest.Length > 0)
                 {
-                    residual = sp;
-                    if (!string.IsNullOrWhiteSpace(sp))
+                    residual = rest;
+                    if (!string.IsNullOrWhiteSpace(rest))
                     {
                         // If the remainder does not parse as a subclass, it stays in residual and
                         // the parse still succeeds; only a full subclass match clears residual to
                         // null.
-                        if (Enum.TryParse<YerkesSubClassification>(sp, out subC))
+                        if (Enum.TryParse<YerkesSubClassification>(rest, out sub))
                         {
                             residual = null;
                         }
                     }
                 }
 
-                lClass = new LuminosityClass(c, subC);
+                lClass = new LuminosityClass(mainClass, sub);
                 return true;
             }
 

@@ -378,7 +378,7 @@ new BVentry("Y0V",350,2.540,double.NaN,double.NaN,double.NaN,double.NaN,double.N
                 double minTeff = minIndex < 0 ? double.NaN : mainSequenceParameters[minIndex].Teff;
                 double maxTeff = maxIndex < 0 ? double.NaN : mainSequenceParameters[maxIndex].Teff;
 
-                this.fraction = ((double)effectiveTemperature - (double)minTeff) / ((double)maxTeff - (double)minTeff);
+                this.fraction = (effectiveTemperature - minTeff) / (maxTeff - minTeff);
 
                 CalculateModel(fraction);
             }
@@ -387,21 +387,21 @@ new BVentry("Y0V",350,2.540,double.NaN,double.NaN,double.NaN,double.NaN,double.N
                 this.minIndex = Min2MASSIndexFromJminusK(jMinusK);
                 this.maxIndex = Max2MASSIndexFromJminusK(jMinusK);
 
-                double minBV = double.NaN, maxBV = double.NaN;
+                double minJK = double.NaN, maxJK = double.NaN;
 
                 if (minIndex >= 0)
                 {
-                    minBV = mainSequenceParameters[minIndex].JH + mainSequenceParameters[minIndex].HK;
+                    minJK = mainSequenceParameters[minIndex].JH + mainSequenceParameters[minIndex].HK;
                 }
 
                 if (maxIndex >= 0)
                 {
-                    maxBV = mainSequenceParameters[maxIndex].JH + mainSequenceParameters[maxIndex].HK;
+                    maxJK = mainSequenceParameters[maxIndex].JH + mainSequenceParameters[maxIndex].HK;
                 }
 
                 // The fraction is measured in J-K between the two bracketing rows. If either index
                 // is -1, the matching bound stays NaN and so does the fraction.
-                this.fraction = (jMinusK - minBV) / (maxBV - minBV);
+                this.fraction = (jMinusK - minJK) / (maxJK - minJK);
 
                 CalculateModel(fraction);
             }
@@ -416,15 +416,15 @@ new BVentry("Y0V",350,2.540,double.NaN,double.NaN,double.NaN,double.NaN,double.N
         private int Min2MASSIndexFromJminusK(double jMinusK)
         {
             int minIndex = -1;
-            double stepValue;
+            double entryJminusK;
 
             foreach (BVentry entry in mainSequenceParameters)
             {
-                stepValue = entry.JH + entry.HK;
+                entryJminusK = entry.JH + entry.HK;
 
                 // The sums do not rise steadily down the table. For the coolest types they fall
                 // again, so this matches the first crossing from the hot end only.
-                if (!double.IsNaN(stepValue) && jMinusK < stepValue) return minIndex;
+                if (!double.IsNaN(entryJminusK) && jMinusK < entryJminusK) return minIndex;
 
                 minIndex++;
             }
@@ -439,13 +439,13 @@ new BVentry("Y0V",350,2.540,double.NaN,double.NaN,double.NaN,double.NaN,double.N
         private int Max2MASSIndexFromJminusK(double jMinusK)
         {
             int maxIndex = 0;
-            double stepValue;
+            double entryJminusK;
 
             foreach (BVentry entry in mainSequenceParameters)
             {
-                stepValue = entry.JH + entry.HK;
+                entryJminusK = entry.JH + entry.HK;
 
-                if (!double.IsNaN(stepValue) && jMinusK < stepValue) return maxIndex;
+                if (!double.IsNaN(entryJminusK) && jMinusK < entryJminusK) return maxIndex;
 
                 maxIndex++;
             }
@@ -529,7 +529,7 @@ new BVentry("Y0V",350,2.540,double.NaN,double.NaN,double.NaN,double.NaN,double.N
                 double minTeff = minIndex < 0 ? double.NaN : mainSequenceParameters[minIndex].Teff;
                 double maxTeff = maxIndex < 0 ? double.NaN : mainSequenceParameters[maxIndex].Teff;
 
-                this.fraction = ((double)finalTemperature - (double)minTeff) / ((double)maxTeff - (double)minTeff);
+                this.fraction = (finalTemperature - minTeff) / (maxTeff - minTeff);
 
                 CalculateModel(fraction);
             }
@@ -547,7 +547,7 @@ new BVentry("Y0V",350,2.540,double.NaN,double.NaN,double.NaN,double.NaN,double.N
 
             // The fraction runs from 0 at the hotter row to 1 at the cooler row, because both the
             // numerator and denominator are measured from minTeff.
-            this.fraction = ((double)effectiveTemperature - (double)minTeff) / ((double)maxTeff - (double)minTeff);
+            this.fraction = (effectiveTemperature - minTeff) / (maxTeff - minTeff);
 
             CalculateModel(fraction);
         }
@@ -618,15 +618,15 @@ new BVentry("Y0V",350,2.540,double.NaN,double.NaN,double.NaN,double.NaN,double.N
             series.XYSeriesType = XYSeriesType.LineWithoutPoints;
             series.Colour = System.Drawing.Color.Red;
             series.LineThickness = 1;
-            double stepValue;
+            double entryJminusK;
 
             // Only rows at 2440 K or cooler are plotted (M8V and later types), as J-K colour
             // against negated M_J.
             foreach (BVentry entry in mainSequenceParameters)
             {
-                stepValue = entry.JH + entry.HK;
+                entryJminusK = entry.JH + entry.HK;
 
-                if (!double.IsNaN(stepValue) && entry.Teff <= 2440) series.Points.Add(new XYPoint(stepValue, -entry.M_J));
+                if (!double.IsNaN(entryJminusK) && entry.Teff <= 2440) series.Points.Add(new XYPoint(entryJminusK, -entry.M_J));
             }
             return series;
         }

@@ -501,30 +501,30 @@ namespace KepCurve
 
 			// The star is fixed up before planets and transits. A failed planet or transit fixup
 			// adds its message and loading continues.
-			String str = Fixup();
+			String messages = Fixup();
 
 			foreach (Planet planet in Planets)
 			{
-				String str2;
-				if (!planet.Fixup(this, out str2))
+				String message;
+				if (!planet.Fixup(this, out message))
 				{
-					str = str + str2;
+					messages = messages + message;
 				}
 			}
 
 			foreach (Transit transit in Transits)
 			{
-				String str2;
-				if (!transit.Fixup(this, out str2))
+				String message;
+				if (!transit.Fixup(this, out message))
 				{
-					str = str + str2;
+					messages = messages + message;
 				}
 			}
 
-			if (str.Length > 0)
+			if (messages.Length > 0)
 			{
-				str = str + "\nEdit data on the \"Star\" tab if better parameters can be deduced";
-				System.Windows.Forms.MessageBox.Show(str);
+				messages = messages + "\nEdit data on the \"Star\" tab if better parameters can be deduced";
+				System.Windows.Forms.MessageBox.Show(messages);
 			}
 		}
 

@@ -19,13 +19,13 @@ namespace KepCurve
 		/// </summary>
 		public StellarClass(String mkClass, StellarModel model)
 		{
-			StellarClass temp = null;
+			StellarClass parsed = null;
 
 			stellarModel = model;
-			if (TryParse(mkClass, model, out temp))
+			if (TryParse(mkClass, model, out parsed))
 			{
-				spectralClass = temp.spectralClass;
-				luminosityClass = temp.luminosityClass;
+				spectralClass = parsed.spectralClass;
+				luminosityClass = parsed.luminosityClass;
 			}
 			else
 			{

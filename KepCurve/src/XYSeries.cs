@@ -501,17 +501,17 @@ namespace KepCurve
         /// </summary>
         public double GetMinY(double minX, double maxX)
         {
-            double max = double.MaxValue;
+            double min = double.MaxValue;
 
             foreach (XYPoint p in points)
             {
                 if (p.X >= minX && p.X <= maxX)
                 {
-                    if (p.Y < max) max = p.Y;
+                    if (p.Y < min) min = p.Y;
                 }
             }
 
-            return max;
+            return min;
         }
 
         public double GetMaxY()

@@ -60,40 +60,40 @@ namespace KepCurve.ObjectListView
             try {
                 // The property must yield a string or null. Any other type throws
                 // InvalidCastException, which the catch below does not handle.
-                string atual = (string)property.GetValue(item);
-                int previous;
+                string actual = (string)property.GetValue(item);
+                int comparison;
                 if (compareTo == null) {
                     // Two nulls are equal, and a non-null value counts as greater than null.
-                    previous = (atual == null) ? 0 : -1;
+                    comparison = (actual == null) ? 0 : -1;
                 }
-                else if (atual == null) {
-                    previous = 1;
+                else if (actual == null) {
+                    comparison = 1;
                 }
                 else {
                     // If we're using a real regex, return its result
                     if (exp == null || (op != RelationalOperator.Equal && op != RelationalOperator.NotEqual))
-                        previous = compareTo.CompareTo(atual);
+                        comparison = compareTo.CompareTo(actual);
                     else {
-                        Match m = exp.Match(atual);
+                        Match m = exp.Match(actual);
                         return op == RelationalOperator.Equal ? m.Success : !m.Success;
                     }
                 }
-                // previous is compareTo against the item's value, so its sign is inverted. Greater
+                // comparison is compareTo against the item's value, so its sign is inverted. Greater
                 // holds when the item's value sorts after compareTo.
                 switch (op) {
                     case RelationalOperator.GreaterThan:
-                        return previous < 0;
+                        return comparison < 0;
                     case RelationalOperator.GreaterOrEqualThan:
-                        return previous <= 0;
+                        return comparison <= 0;
                     case RelationalOperator.LessThan:
-                        return previous > 0;
+                        return comparison > 0;
                     case RelationalOperator.LessOrEqualThan:
-                        return previous >= 0;
+                        return comparison >= 0;
                     case RelationalOperator.NotEqual:
-                        return previous != 0;
+                        return comparison != 0;
                     case RelationalOperator.Equal:
                     default:
-                        return previous == 0;
+                        return comparison == 0;
                 }
             }
             catch (TargetException) {
