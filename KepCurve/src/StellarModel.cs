@@ -178,44 +178,37 @@ namespace KepCurve
 		
 			protected double gIntrinsic(double gObserved, double Av)
 			{
-				double gAv = Av * Constants.AvToAg;
-				return gObserved - gAv;
+				return gObserved - Av * Constants.AvToAg;
 			}
 			
 			protected double rIntrinsic(double rObserved, double Av)
 			{
-				double rAv = Av * Constants.AvToAr;
-				return rObserved - rAv;
+				return rObserved - Av * Constants.AvToAr;
 			}
 			
 			protected double iIntrinsic(double iObserved, double Av)
 			{
-				double iAv = Av * Constants.AvToAi;
-				return iObserved - iAv;
+				return iObserved - Av * Constants.AvToAi;
 			}
 			
 			protected double zIntrinsic(double zObserved, double Av)
 			{
-				double zAv = Av * Constants.AvToAz;
-				return zObserved - zAv;
+				return zObserved - Av * Constants.AvToAz;
 			}
 			
 			protected double jIntrinsic(double jObserved, double Av)
 			{
-				double jAv = Av * Constants.AvToAj;
-				return jObserved - jAv;
+				return jObserved - Av * Constants.AvToAj;
 			}
 			
 			protected double hIntrinsic(double hObserved, double Av)
 			{
-				double hAv = Av * Constants.AvToAh;
-				return hObserved - hAv;
+				return hObserved - Av * Constants.AvToAh;
 			}
 			
 			protected double kIntrinsic(double kObserved, double Av)
 			{
-				double kAv = Av * Constants.AvToAk;
-				return kObserved - kAv;
+				return kObserved - Av * Constants.AvToAk;
 			}
 		
 		//estimation methods
@@ -276,9 +269,7 @@ namespace KepCurve
 				double vIntensity = Intensity(vWavelength, temperature);
 				double bIntensity = Intensity(bWavelength, temperature);
 				
-				double bvIndex = 2.5 * Math.Log10(vIntensity / bIntensity);
-				
-				return bvIndex;
+				return 2.5 * Math.Log10(vIntensity / bIntensity);
 			}
 		
 		//luminosity

@@ -149,8 +149,8 @@ namespace KepCurve
                     {
                         // Rows are flipped so data row 0 sits at the bottom, e.g. with 5 rows,
                         // screen row 0 shows data row 4.
-                        int sub_y = pixels.Count - i - 1;
-                        int pixel = pixels[sub_y][j];
+                        int dataRow = pixels.Count - i - 1;
+                        int pixel = pixels[dataRow][j];
 
                         // The selection holds a screen row, which matches i rather than the
                         // flipped data row.

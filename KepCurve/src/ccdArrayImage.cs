@@ -102,9 +102,9 @@ namespace KepCurve
 				// The locals module and sensor hide the fields, so the selection test reads
 				// this.module and this.sensor.
 				int sensor = module.positionOfFirstSensor;	
-				bool[] s = new bool[]{false,false,false,false};	
+				bool[] occupied = new bool[]{false,false,false,false};	
 				foreach (CCDsensor theSensor in module.sensors) {
-					s[sensor] = true;	
+					occupied[sensor] = true;	
 					// Position 0 is bottom-left, 1 bottom-right, 2 top-right and 3 top-left within
 					// the block.
 					int x = c * 2 + (sensor==1||sensor==2 ? 1 : 0);	
@@ -123,7 +123,7 @@ namespace KepCurve
 				}	
 				// Positions that no sensor took are painted black.
 				for (int i=0; i<4; i++)
-					if (!s[i]) {
+					if (!occupied[i]) {
 						int x = c * 2 + (i==1||i==2 ? 1 : 0);	
 						int y = r * 2 + (i < 2 ? 1 : 0);	
 						DrawRectangle(gfx, x, y, Color.Black);

@@ -62,9 +62,7 @@ namespace KepCurve
         {
             // Cycles 1 to 4, e.g. group 13 gives 1 and group 16 gives 4. skyGroup 0 gives 0,
             // because -1 % 4 is -1.
-            int sensor_number = ((skyGroup - 1) % 4) + 1;
-
-            return sensor_number;
+            return ((skyGroup - 1) % 4) + 1;
         }
 
         private void DrawVerticalLine(Graphics gfx, Bitmap bitmap, int lineNumber, int numLines, Color lineColour, int thickness)
@@ -217,29 +215,24 @@ namespace KepCurve
             // Everything is drawn into an offscreen bitmap and then copied once, so a half-drawn
             // rotated image is never shown.
             Bitmap bitmap = new Bitmap(this.ClientRectangle.Width, this.ClientRectangle.Height); // make a new bitmap to bitblit
-            Graphics tmp_g = Graphics.FromImage(bitmap); // create the graphics that will be drawn to
+            Graphics offscreen = Graphics.FromImage(bitmap); // create the graphics that will be drawn to
 
-            // initialize variables for drawing
-            SolidBrush brush = new SolidBrush(Color.White);
-
-            tmp_g.Clear(Color.White);
+            offscreen.Clear(Color.White);
             // Each transform call prepends, so drawn points are scaled by 0.7 first, then shifted,
             // rotated 123 degrees clockwise and shifted again.
-            tmp_g.TranslateTransform(bitmap.Width / 2f, bitmap.Height / 2f + 16);
-            tmp_g.RotateTransform(rotation);
-            tmp_g.TranslateTransform(-bitmap.Width / 2f, -bitmap.Height / 2f + 25);
+            offscreen.TranslateTransform(bitmap.Width / 2f, bitmap.Height / 2f + 16);
+            offscreen.RotateTransform(rotation);
+            offscreen.TranslateTransform(-bitmap.Width / 2f, -bitmap.Height / 2f + 25);
 
-            tmp_g.ScaleTransform(0.7f, 0.7f);
+            offscreen.ScaleTransform(0.7f, 0.7f);
 
-            DrawModules(tmp_g, bitmap);
+            DrawModules(offscreen, bitmap);
             // The grid is drawn after the modules so its lines lie on top of the fills.
-            DrawGrid(tmp_g, bitmap);
+            DrawGrid(offscreen, bitmap);
 
             gfx.DrawImage(bitmap, 0, 0, bitmap.Width, bitmap.Height); // bitblit the image to the usercontrol window
 
-            brush.Dispose(); // destroy the paint brushes
-
-            tmp_g.Dispose(); // destroy the graphics
+            offscreen.Dispose(); // destroy the graphics
             bitmap.Dispose();
         }
 

@@ -185,17 +185,16 @@ namespace KepCurve
             else
             {    /* MinorUnits == 0.1 or 0.01 etc.  */
                 long s = (long)Math.Round(x * scale);
-                double d = ((s + 1) * m);
-                return d;
+                return ((s + 1) * m);
             }
         }
 
         private double MinorWidth(double x, double minor)
         {
             // calculate the width of a minor unit;
-            double xx = this.Position(x);
-            double xxx = this.Position(x + minor);
-            return xxx - xx;
+            double start = this.Position(x);
+            double end = this.Position(x + minor);
+            return end - start;
         }
 
         protected override void OnPaint(PaintEventArgs e)

@@ -144,16 +144,16 @@ namespace TransitAnalysis
                             // coefficients, so later rows stay with their entries.
                             if (fragments.Count == 11)
                             {
-                                double[] column = new double[11];
+                                double[] values = new double[11];
                                 int i = 0;
 
                                 foreach (string fragment in fragments)
                                 {
-                                    column[i] = Double.Parse(fragment, CultureInfo.InvariantCulture);
+                                    values[i] = Double.Parse(fragment, CultureInfo.InvariantCulture);
                                     i++;
                                 }
 
-                                coefficients.Add(column);
+                                coefficients.Add(values);
                             }
                             else
                             {

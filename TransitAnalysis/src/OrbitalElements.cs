@@ -69,13 +69,10 @@ namespace TransitAnalysis
             double numerator = Math.Pow(1 - eccentricity * Math.Cos(EAtConjunction), 2) - Math.Pow((1 + p) / a, 2);
             double denominator = Math.Pow((Math.Cos(EAtConjunction) - eccentricity) * Math.Sin(omega) + Math.Sqrt(1 - eccentricity * eccentricity) * Math.Sin(EAtConjunction) * Math.Cos(omega), 2);
 
-            double TempAnswer = numerator / denominator;
-
+            double ratio = numerator / denominator;
 
             // A negative ratio makes Math.Sqrt return NaN.
-            double answer = Math.Sqrt(TempAnswer);
-
-            return answer;
+            return Math.Sqrt(ratio);
         }
 
         /// <summary>
@@ -87,36 +84,34 @@ namespace TransitAnalysis
         /// <returns> The fractional phase of conjunction geometry. </returns>
         public static double PhaseOfConjunction(double e, double omega)
         {
-            double EofCon, TofCon, tempOmega, SinE, nu_II, ta, y, x;
+            double meanAnomaly, trueAnomaly, eccentricAnomaly, y, x;
 
             // True anomaly pi/2 - omega, wrapped into 0 to 2 pi.
-            tempOmega = ((Math.PI / 2) - omega);
+            trueAnomaly = ((Math.PI / 2) - omega);
 
             //Put in range of 0 to 2 pi
-            while (tempOmega < 0)
-                tempOmega += 2 * Math.PI;
+            while (trueAnomaly < 0)
+                trueAnomaly += 2 * Math.PI;
 
-            while (tempOmega > 2 * Math.PI)
-                tempOmega -= 2 * Math.PI;
+            while (trueAnomaly > 2 * Math.PI)
+                trueAnomaly -= 2 * Math.PI;
 
-            double r_over_a = (1 - e * e) / (1 + e * Math.Cos(tempOmega));
+            double r_over_a = (1 - e * e) / (1 + e * Math.Cos(trueAnomaly));
             // y is cos E, from (e + cos nu)/(1 + e cos nu). x is |sin E|, negated for the second
             // half of the orbit.
-            y = e + (r_over_a * Math.Cos(tempOmega));
+            y = e + (r_over_a * Math.Cos(trueAnomaly));
             x = Math.Sqrt(Math.Abs(1 - (y * y)));
 
-            if (tempOmega > Math.PI)
+            if (trueAnomaly > Math.PI)
                 x = -1 * x;
 
-            ta = Math.Atan2(x, y);
+            eccentricAnomaly = Math.Atan2(x, y);
 
             // Kepler's equation gives the mean anomaly. Since Atan2 returns values in (-pi, pi],
             // the phase can be negative.
-            EofCon = ta - e * Math.Sin(ta);
+            meanAnomaly = eccentricAnomaly - e * Math.Sin(eccentricAnomaly);
 
-            TofCon = EofCon / (2 * Math.PI);
-
-            return TofCon;
+            return meanAnomaly / (2 * Math.PI);
         }
 
         //Calculates the eccentric anomaly from the mean anomaly. Iteratively solves the transcendental equation E - esinE = M
@@ -133,7 +128,6 @@ namespace TransitAnalysis
         public static double EccentricAnomaly(double eccentricity, double meanAnomaly, int precision)
         {
             double TOL = Math.Pow(10, -precision);
-            double FuncValue;            
             double prev, current, change;
             int iterations = 0;
 
@@ -146,9 +140,7 @@ namespace TransitAnalysis
                 prev = current;
             } while (change > TOL && ++iterations < 100);
 
-            FuncValue = current;
-
-            return (Math.Round(FuncValue * Math.Pow(10, precision)) / Math.Pow(10, precision));
+            return (Math.Round(current * Math.Pow(10, precision)) / Math.Pow(10, precision));
         }
 
         public static double TrueAnomaly(double eccentricity, double eccentricAnomaly)
