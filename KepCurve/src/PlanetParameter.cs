@@ -15,7 +15,7 @@ namespace KepCurve
     /// </summary>
     public class PlanetParameter
     {
-        private object obj = null;
+        private object target = null;
         private PropertyDescriptor property = null;
         private double initialValue = double.NaN;
         private double minimumValue = double.NaN;
@@ -26,9 +26,9 @@ namespace KepCurve
         private double bestValue = double.NaN;
         private Normal distribution = new Normal();
 
-        public PlanetParameter(object obj, PropertyDescriptor property, double initialValue, double minimumValue, double maximumValue, double varianceFromInitial)
+        public PlanetParameter(object target, PropertyDescriptor property, double initialValue, double minimumValue, double maximumValue, double varianceFromInitial)
         {
-            this.obj = obj;
+            this.target = target;
             this.property = property;
             this.initialValue = initialValue;
             this.bestValue = initialValue;
@@ -38,7 +38,7 @@ namespace KepCurve
             this.maximumValue = maximumValue;
             this.varianceFromInitial = varianceFromInitial;
 
-            property.SetValue(obj, initialValue);
+            property.SetValue(target, initialValue);
 
             if (!double.IsNaN(initialValue) && !double.IsNaN(varianceFromInitial))
             {
@@ -48,12 +48,12 @@ namespace KepCurve
                 distribution = new Normal(initialValue, Math.Abs(initialValue) * varianceFromInitial / 100);
             }
 
-            if (obj == null) { throw new Exception("Object is null"); }
+            if (target == null) { throw new Exception("Object is null"); }
         }
 
-        public PlanetParameter(object obj, PlanetParameter param)
+        public PlanetParameter(object target, PlanetParameter param)
         {
-            this.obj = obj;
+            this.target = target;
             this.property = param.property;
             this.initialValue = param.initialValue;
             this.bestValue = param.bestValue;
@@ -63,14 +63,14 @@ namespace KepCurve
 
             // The current value is read from the new object rather than copied from param, while
             // the initial and best values are copied.
-            this.currentValue = (double)param.property.GetValue(obj);
+            this.currentValue = (double)param.property.GetValue(target);
 
             if (!double.IsNaN(initialValue) && !double.IsNaN(varianceFromInitial))
             {
                 distribution = new Normal(initialValue, Math.Abs(initialValue) * varianceFromInitial / 100);
             }
 
-            if (obj == null) { throw new Exception("Object is null"); }
+            if (target == null) { throw new Exception("Object is null"); }
         }
 
         public string Name {
@@ -115,13 +115,13 @@ namespace KepCurve
 
         public void SaveValue()
         {
-            currentValue = (double)property.GetValue(obj);
+            currentValue = (double)property.GetValue(target);
         }
 
         public void SetValue(double value)
         {
             currentValue = value;
-            property.SetValue(obj, currentValue);
+            property.SetValue(target, currentValue);
         }
 
         /// <summary>
@@ -134,19 +134,19 @@ namespace KepCurve
 
         public double GetValue()
         {
-            currentValue = (double)property.GetValue(obj);
+            currentValue = (double)property.GetValue(target);
             return currentValue;
         }
 
         public void RestoreValue()
         {
-            property.SetValue(obj, currentValue);
+            property.SetValue(target, currentValue);
         }
 
         public void AcceptGuess()
         {
             currentValue = guessedValue;
-            property.SetValue(obj, currentValue);
+            property.SetValue(target, currentValue);
             // Recentre on the accepted value so later guesses walk from there; the spread scales
             // with its size, e.g. 3.0 or -3.0 at 10 percent gives 0.3.
             distribution = new Normal(currentValue, Math.Abs(currentValue) * varianceFromInitial / 100);
@@ -156,9 +156,9 @@ namespace KepCurve
         {
             // Read before the guess overwrites the property, so RestoreValue can put the old value
             // back.
-            currentValue = (double)property.GetValue(obj);
+            currentValue = (double)property.GetValue(target);
             guessedValue = value;
-            property.SetValue(obj, guessedValue);
+            property.SetValue(target, guessedValue);
         }
 
         public void MakeGuess()
@@ -183,9 +183,9 @@ namespace KepCurve
             }
 
             // have a value save the current value and set the guessed value
-            currentValue = (double)property.GetValue(obj);
+            currentValue = (double)property.GetValue(target);
             // currentValue was read first, so RestoreValue undoes this write.
-            property.SetValue(obj, guess);
+            property.SetValue(target, guess);
             guessedValue = guess;
         }
 
@@ -193,14 +193,14 @@ namespace KepCurve
         {
             // The object's present value becomes the new baseline for initial, current and best.
             // The distribution is not rebuilt here.
-            initialValue = (double)property.GetValue(obj);
+            initialValue = (double)property.GetValue(target);
             currentValue = initialValue;
             bestValue = initialValue;
         }
 
         public void CancelEdit()
         {
-            property.SetValue(obj, initialValue);
+            property.SetValue(target, initialValue);
         }
 
         public void CommitEdit()
@@ -209,7 +209,7 @@ namespace KepCurve
             // object.
             initialValue = bestValue;
             currentValue = bestValue;
-            property.SetValue(obj, initialValue);
+            property.SetValue(target, initialValue);
         }
     }
 }
