@@ -235,8 +235,10 @@ namespace KepCurve.Tests
             Assert.Equal((0.2586 + 0.2851) / 2, quadratic.Coefficients[1], 10);
             Assert.Null(factory.GetQuadraticFunction(9000, 4.44, 0));
 
-            // The grid point below [M/H] -0.7 is -1.0, which the table does not hold.
-            Assert.Null(factory.GetQuadraticFunction(5778, 4.44, -0.7));
+            // [M/H] -0.7 steps between the grid points -1.0 and -0.5, and -3.0 clamps to -2.5; the
+            // table repeats its rows over [M/H].
+            Assert.Equal(quadratic.Coefficients, factory.GetQuadraticFunction(5778, 4.44, -0.7).Coefficients);
+            Assert.NotNull(factory.GetQuadraticFunction(5778, 4.44, -3.0));
             Assert.NotNull(factory.GetQuadraticFunction(5778, 4.44, -0.3));
 
             string missing = "";
